@@ -1,0 +1,8 @@
+using UnityEngine;
+using Newtonsoft.Json.Linq;
+
+public class CIWSBehaviour : MonoBehaviour {
+	public CIWSModuleData data;
+
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MissileStrikeBehaviour : MonoBehaviour {
+	public Class missile;
+	public int currentNumber = 1;
+	public int max = 1;
+}

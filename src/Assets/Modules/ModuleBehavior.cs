@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ModuleBehavior : MonoBehaviour {
+	public Tuple<Module, ModuleData> module;
+
+}

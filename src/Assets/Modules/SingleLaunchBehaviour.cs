@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SingleLaunchBehaviour : MonoBehaviour {
+	public StoredUnit stored;
+}
