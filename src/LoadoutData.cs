@@ -2,22 +2,22 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class LoadoutData {
-    Dictionary<Unit.Class, int> ammo;
+    Dictionary<Class, int> ammo;
     public LoadoutData(Loadout loadout) {
         if (loadout == null) {
-            ammo = new Dictionary<Unit.Class, int>();
+            ammo = new Dictionary<Class, int>();
         } else {
-            ammo = new Dictionary<Unit.Class, int>(loadout.getAmmo());
+            ammo = new Dictionary<Class, int>(loadout.getAmmo());
         }
     }
-    public Dictionary<Unit.Class, int> getAmmo() {
-        return new Dictionary<Unit.Class, int>(ammo);
+    public Dictionary<Class, int> getAmmo() {
+        return new Dictionary<Class, int>(ammo);
     }
-    public void removeAmmo(Unit.Class unitClass, int loaded) {
+    public void removeAmmo(Class unitClass, int loaded) {
         ammo[unitClass] = ammo[unitClass] - loaded;
     }
     public bool isEmpty() {
-        foreach (KeyValuePair<Unit.Class, int> pair in ammo) {
+        foreach (KeyValuePair<Class, int> pair in ammo) {
             if (pair.Value > 0) {
                 return false;
             }

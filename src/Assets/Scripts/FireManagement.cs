@@ -1,4 +1,3 @@
-using BaseClass;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -37,7 +36,7 @@ public abstract class FireManagement
 
         GameObject samPrefab = allMissiles.transform.Find("SAM").gameObject;
         int i = 0;
-        foreach (MissileClass missile in selectedUnit.getClass().getMissileAutoDef())
+        foreach (Class missile in selectedUnit.getClass().getMissileAutoDef())
         {
             panelsAndButtons[0]._2.SetActive(true);
             GameObject sam = Object.Instantiate(samPrefab, panelsAndButtons[0]._1.transform);
@@ -56,7 +55,7 @@ public abstract class FireManagement
 
         GameObject strikePrefab = allMissiles.transform.Find("Strike").gameObject;
         i = 0;
-        foreach (MissileClass missile in selectedUnit.getClass().getMissilesStrike())
+        foreach (Class missile in selectedUnit.getClass().getMissilesStrike())
         {
             panelsAndButtons[1]._2.SetActive(true);
             GameObject strike = Object.Instantiate(strikePrefab, panelsAndButtons[1]._1.transform);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BaseClass;
 
 public class GUIInputs : MonoBehaviour
 {

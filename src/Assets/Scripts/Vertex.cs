@@ -19,7 +19,7 @@ public class Vertex
         pt = Converter.vectorToIntPoint(point);
         vec = point;
     }
-    public Vertex(double x, double y, double z)
+    public Vertex(double x, double y, double z = 0)
     {
         vec = new Vector3((float)x, (float)y, (float)z);
         pt = Converter.vectorToIntPoint(vec);

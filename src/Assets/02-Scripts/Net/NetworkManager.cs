@@ -1,4 +1,3 @@
-using Triangle;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Events;
@@ -47,7 +46,8 @@ public abstract class NetworkManager
         hostID = NetworkTransport.AddHost(selfTopology);
 
         byte error;
-        masterServerID = NetworkTransport.Connect(hostID, "203.0.113.55", 49610, 0, out error);
+        string[] masterServer = (System.Environment.GetEnvironmentVariable("MASTER_SERVER") ?? "203.0.113.55:49610").Split(':');
+        masterServerID = NetworkTransport.Connect(hostID, masterServer[0], int.Parse(masterServer[1]), 0, out error);
 
 
 

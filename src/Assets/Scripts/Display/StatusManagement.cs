@@ -1,5 +1,3 @@
-using Triangle;
-using Triangle.Analysis;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;

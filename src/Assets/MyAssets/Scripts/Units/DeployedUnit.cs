@@ -222,7 +222,7 @@ public class DeployedUnit : Unit {
 		this.verticalAngle = angle;
 	}
 
-	public void setPath(Path newPath, bool keepIsLanding) {
+	public void setPath(Path newPath, bool keepIsLanding = false) {
 		path = newPath;
 		isMoving = true;
 		if(!keepIsLanding) {
@@ -964,7 +964,7 @@ public class DeployedUnit : Unit {
 	}
 
 	public void checkAutoDef(float delta) {
-		if(this.getClass ().getClassType () != ClassType.Plane)
+		if(this.getClass ().getClassType () != ClassType.Ship)
 			return;
 
 		modules.autoDef (delta);

@@ -1,0 +1,5 @@
+public enum ClassType
+{
+    Ship, Missile, Helicopter, Land,
+    Sea = Ship, Boat = Ship
+}

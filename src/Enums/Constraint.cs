@@ -1,0 +1,5 @@
+public enum Constraint
+{
+    Sea, Air, Land, Sub,
+    None = Sea
+}

@@ -1,0 +1,4 @@
+public enum LaunchingTechnique
+{
+    None, VLS
+}

@@ -1,0 +1,5 @@
+public enum LoadingState
+{
+    None, BeingFired, TransferringToLoader, BeingPrepared, BeingLoaded,
+    InMagazine = None
+}

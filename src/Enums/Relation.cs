@@ -1,0 +1,5 @@
+public enum Relation
+{
+    Player, Ennemy, Unknown, Multiple,
+    Me = Player
+}

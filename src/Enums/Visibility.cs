@@ -1,0 +1,4 @@
+public enum Visibility
+{
+    Visible, Unknown, Invisible
+}

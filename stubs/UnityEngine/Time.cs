@@ -1,0 +1,30 @@
+// Stand-in for Unity's UnityEngine.Time: a fixed frame time (0.05 s unless set through the hook setDeltaTime), game time and frame count.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        private static float s_DeltaTime = 0.05f;
+
+        public static float deltaTime
+        {
+            get { return s_DeltaTime; }
+        }
+
+        // Seconds of game time at the start of this frame.
+        public static float time { get; private set; }
+
+        public static int frameCount { get; private set; }
+
+        // Hook: the frame time of every following frame.
+        public static void setDeltaTime(float seconds)
+        {
+            s_DeltaTime = seconds;
+        }
+
+        internal static void endFrame()
+        {
+            time += s_DeltaTime;
+            frameCount++;
+        }
+    }
+}
