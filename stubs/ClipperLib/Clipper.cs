@@ -56,15 +56,29 @@ namespace ClipperLib
         }
 
         // Drops duplicate, too close and (nearly) collinear vertices; polygons left with fewer than
-        // 3 vertices are dropped.
+        // 3 vertices, or as thin triangles (which Clipper2's SimplifyPaths leaves as they are), are dropped.
         public static List<List<IntPoint>> CleanPolygons(List<List<IntPoint>> polys)
         {
             List<List<IntPoint>> cleaned = new List<List<IntPoint>>();
             foreach (List<IntPoint> path in ToLists(C2.Clipper.SimplifyPaths(ToPaths64(polys), CleanDistance, true)))
             {
-                if (path.Count >= 3) cleaned.Add(path);
+                if (path.Count > 3 || (path.Count == 3 && !IsThinTriangle(path))) cleaned.Add(path);
             }
             return cleaned;
+        }
+
+        // Whether a corner of the triangle lies within CleanDistance of the line through the other two.
+        private static bool IsThinTriangle(List<IntPoint> t)
+        {
+            double longest = 0;
+            for (int i = 0; i < 3; i++)
+            {
+                double dx = t[(i + 1) % 3].X - t[i].X;
+                double dy = t[(i + 1) % 3].Y - t[i].Y;
+                longest = Math.Max(longest, Math.Sqrt(dx * dx + dy * dy));
+            }
+            double twiceArea = Math.Abs((double)(t[1].X - t[0].X) * (t[2].Y - t[0].Y) - (double)(t[1].Y - t[0].Y) * (t[2].X - t[0].X));
+            return longest == 0 || twiceArea / longest < CleanDistance;
         }
 
         private static C2.ClipType ToClipType(ClipType clipType)
