@@ -55,9 +55,9 @@ public class Triangle
 
     public bool isPointInside(GameVertex p)
     {
-        bool d1 = sign(p.getVector(), first.getVector(), second.getVector()) < 0.0f;
-        bool d2 = sign(p.getVector(), second.getVector(), third.getVector()) < 0.0f;
-        bool d3 = sign(p.getVector(), third.getVector(), first.getVector()) < 0.0f;
+        bool d1 = sign(p.getVector(), first.getVector(), second.getVector()) <= 0.0f;
+        bool d2 = sign(p.getVector(), second.getVector(), third.getVector()) <= 0.0f;
+        bool d3 = sign(p.getVector(), third.getVector(), first.getVector()) <= 0.0f;
         return d1 == d2 && d2 == d3;
     }
 

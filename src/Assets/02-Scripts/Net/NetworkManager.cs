@@ -71,6 +71,7 @@ public abstract class NetworkManager
 
     public static void manageNetworkInputs()
     {
+        if (connectedToServer && GameController.getDeployedUnits() == null) return; // the game scene starts before the server's packets
         int outHostID; int connectionID; int channelID;
         int bufferSize = 1024;
         byte[] recBuffer = new byte[bufferSize];
