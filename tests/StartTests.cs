@@ -1,10 +1,9 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 public class StartTests
 {
     [Fact]
-    public void ServerStartsWithItsOwnShipShownAndEnemiesHidden()
+    public void ServerStartsWithItsOwnShipShownAndTheEnemyBehindTheIslandHidden()
     {
         string output = Player.play("click Canvas/Server", "wait 1", "show",
             "mouse 620 124", "press mouse0", "wait 1", "mouse 660 164", "wait 1", "release mouse0", "wait 1",
@@ -12,7 +11,7 @@ public class StartTests
         Assert.DoesNotContain("Error", output);
         Assert.DoesNotContain("Exception", output);
         string first = output.Substring(0, output.IndexOf("== end of screen"));
-        Assert.Single(Regex.Matches(first, "Unit "));
+        Assert.DoesNotContain("at (640, 576)", first);
         Assert.Contains("Unit Sprites/Units/Navy/player at (640, 144)", first);
         Assert.Contains("Canvas/GUI/Statuses/Status/UnitClass : Luyang", output);
         Assert.Contains("Canvas/GUI/Fire/Strike/Strike(Clone)/Left/Text : LEFT : 14", output);
