@@ -11,29 +11,31 @@ public class MultiplayerTests
     {
         string master = "127.0.0.1:" + freePort();
         using (Player masterServer = new Player("MasterServer", master))
-        using (Player server = new Player("UnityPlayer", master))
-        using (Player client = new Player("UnityPlayer", master))
         {
             Assert.True(masterServer.waitFor("Master server listening"));
-            server.send("click Canvas/Server", "wait 1000000");
-            Assert.True(masterServer.waitFor("Game server at"));
-            Assert.True(playUntil(client, "wait 5", "Connected to master server"));
-            client.send("click Canvas/Client");
-            Assert.True(playUntil(client, "wait 5", "Game server available at"));
-            client.send("choose Canvas/Panel/List/ServerInfo(Clone)/Country 0", "click Canvas/Panel/List/ServerInfo(Clone)/Connect");
-            Assert.True(playUntil(client, "wait 5", "Connected to server"));
-            Assert.True(playUntil(client, "wait 5", "Stored units created"));
-            client.send("wait 20", "mouse 620 556", "press mouse0", "wait 1", "mouse 660 596", "wait 1", "release mouse0", "wait 1",
-                "click Canvas/GUI/Fire/Tabs/Strike", "button Pause", "wait 1", "mouse 760 620", "press mouse1", "wait 1", "release mouse1");
-            Assert.True(playUntil(client, "wait 5", "New path & pos received", 4));
-            client.send("wait 100", "show");
-            Assert.True(client.waitFor("== end of screen"));
-            string output = client.getOutput();
-            Assert.Equal(3, Regex.Matches(output, "Deployed unit created").Count);
-            Assert.Contains("UnitClass : Arleigh Burke", output);
-            Assert.Contains("Strike(Clone)/Left/Text : LEFT : 14", output);
-            Assert.Matches("Unit Sprites/Units/Navy/player at \\(640, 576\\)\\s+Line Direction .*\\s+Line Path ", output);
-            Assert.Contains("Info/Canvas/Text(Clone) : Speed : ", output);
+            using (Player server = new Player("UnityPlayer", master))
+            using (Player client = new Player("UnityPlayer", master))
+            {
+                server.send("click Canvas/Server", "wait 1000000");
+                Assert.True(masterServer.waitFor("Game server at"));
+                Assert.True(playUntil(client, "wait 5", "Connected to master server"));
+                client.send("click Canvas/Client");
+                Assert.True(playUntil(client, "wait 5", "Game server available at"));
+                client.send("choose Canvas/Panel/List/ServerInfo(Clone)/Country 0", "click Canvas/Panel/List/ServerInfo(Clone)/Connect");
+                Assert.True(playUntil(client, "wait 5", "Connected to server"));
+                Assert.True(playUntil(client, "wait 5", "Stored units created"));
+                client.send("wait 20", "mouse 620 556", "press mouse0", "wait 1", "mouse 660 596", "wait 1", "release mouse0", "wait 1",
+                    "click Canvas/GUI/Fire/Tabs/Strike", "button Pause", "wait 1", "mouse 760 620", "press mouse1", "wait 1", "release mouse1");
+                Assert.True(playUntil(client, "wait 5", "New path & pos received", 4));
+                client.send("wait 100", "show");
+                Assert.True(client.waitFor("== end of screen"));
+                string output = client.getOutput();
+                Assert.Equal(3, Regex.Matches(output, "Deployed unit created").Count);
+                Assert.Contains("UnitClass : Arleigh Burke", output);
+                Assert.Contains("Strike(Clone)/Left/Text : LEFT : 14", output);
+                Assert.Matches("Unit Sprites/Units/Navy/player at \\(640, 576\\)\\s+Line Direction .*\\s+Line Path ", output);
+                Assert.Contains("Info/Canvas/Text(Clone) : Speed : ", output);
+            }
         }
     }
 
