@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class Buffer
 {
-	private const int MAX_LENGTH = 1024;
+	private const int MAX_LENGTH = 32768;
 
 	private int index; // current index
 

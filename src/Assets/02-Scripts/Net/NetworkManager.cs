@@ -73,7 +73,7 @@ public abstract class NetworkManager
     {
         if (connectedToServer && GameController.getDeployedUnits() == null) return; // the game scene starts before the server's packets
         int outHostID; int connectionID; int channelID;
-        int bufferSize = 1024;
+        int bufferSize = 32768;
         byte[] recBuffer = new byte[bufferSize];
         int dataSize;
         byte error;
@@ -222,7 +222,7 @@ public abstract class NetworkManager
         byte error;
 
         PacketCode packet = (PacketCode)buffer.readInt();
-        if (Buffer.getSize(packet) != temp && Buffer.getSize(packet) != 1024)
+        if (Buffer.getSize(packet) != temp && Buffer.getSize(packet) != 32768)
         {
             Debug.LogError("Code : " + (int)packet + " Expected size : " + Buffer.getSize(packet) + " ; Real size : " + temp);
         }

@@ -62,7 +62,7 @@ public class Path
                 intersections = polygon.getSlicedPolygon().getIntersectionPoints(seg);
                 foreach (GameVertex v in intersections)
                 {
-                    pointSet.add(new Tuple<GameVertex, float>(v, polygon.getTerrain().getAltitude()));
+                    pointSet.add(new Tuple<GameVertex, float>(v, so.isSurface() ? Mathf.Max(polygon.getTerrain().getAltitude(), 0) : polygon.getTerrain().getAltitude()));
                 }
             }
         }
