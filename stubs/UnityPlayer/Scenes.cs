@@ -137,7 +137,7 @@ public class Scenes
         GameObject numbers = ui(sam, "Numbers");
         OnOffGroup numbersGroup = numbers.AddComponent<OnOffGroup>();
         for (int i = 1; i <= 4; i++) onOff(numbers, "" + i, numbersGroup, null, i == 1, "buttonClick" + i, true);
-        image(sam, "Firing");
+        text(image(sam, "Firing").gameObject, "Label", "FIRING");
 
         GameObject strike = ui(fire, "Strike");
         MissileStrikeBehaviour strikeBehaviour = strike.AddComponent<MissileStrikeBehaviour>();
@@ -147,12 +147,12 @@ public class Scenes
         Button fireButton = button(strike, "FireButton", inputs, "buttonClickFire", true);
         text(fireButton.gameObject, "Label", "FIRE");
         range(toolTip(fireButton.gameObject, ""), "showMissileRange", strikeBehaviour, "unshowMissileRange");
-        image(strike, "Firing");
+        text(image(strike, "Firing").gameObject, "Label", "FIRING");
 
         GameObject ciws = ui(fire, "CIWS");
         ciws.AddComponent<CIWSBehaviour>();
         text(ciws, "Name");
-        image(ciws, "Firing");
+        text(image(ciws, "Firing").gameObject, "Label", "FIRING");
 
         GameObject modulesUI = ui(templates, "ModulesUI");
         foreach (string name in new string[] { "Template1", "Template2", "Template3", "Template4" })

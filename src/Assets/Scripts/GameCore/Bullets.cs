@@ -25,7 +25,7 @@ public class Bullets {
 
     public void dealDamage()
     {
-        if(GameController.fromID(target.getID()) == null)
+        if(GameController.fromID(target.getID()) == null || count == 0)
         {
             //The guy already died, do nothing
             return;

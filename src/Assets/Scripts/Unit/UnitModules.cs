@@ -650,7 +650,7 @@ public class UnitModules
         foreach(Tuple<Module, ModuleData> tuple in modules){
             if(tuple._1 is DetectionModule && tuple._2.isOperationnal()){
                 foreach(DeployedUnit target in GameController.getDeployedUnits()){
-                    if(((DetectionModule)tuple._1).canDetect(target.getClass().getClassType()) && target.getNewVisibility(parent.getClass().getCountry()) != Visibility.Invisible){
+                    if(((DetectionModule)tuple._1).canDetect(target.getClass().getClassType()) && target.getNewVisibility(parent.getClass().getCountry()) != Visibility.Visible){
                         Vertex from = parent.getPosition();
 
                         GameVertex pos = Converter.metersToGameCoo(from);

@@ -473,6 +473,7 @@ public class GameController : MonoBehaviour
                 if (selectedUnits.Contains(u))
                 {
                     selectedUnits.Remove(u);
+                    u.setSelected(false);
                     updateAfterSelectionChange();
                 }
                 if (infoSelectedUnit == u)

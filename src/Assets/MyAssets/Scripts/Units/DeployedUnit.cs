@@ -419,7 +419,7 @@ public class DeployedUnit : Unit {
 		bool currentAngleIsBroken = false;
 		Vector3 origin = new Vector3 (Converter.metersToGameCoo(position.x()), Converter.metersToGameCoo(position.y()), position.z());
 		float zero = Converter.metersToGameCoo(template.getMinRange());
-		float max = Converter.metersToGameCoo(Mathf.Min(template.getMaxRange(), Mathf.Sqrt(2 * Constants.EARTH_RADIUS * (((position.z() * 200f) + data.getPosition().z()) + 1))));
+		float max = Converter.metersToGameCoo(Mathf.Min(template.getMaxRange(), Mathf.Sqrt(2 * Constants.EARTH_RADIUS * (((position.z() * 200f) + 1e6f + data.getPosition().z()) + 1))));
 
 		int mask = 1 << 2;
 
@@ -890,7 +890,7 @@ public class DeployedUnit : Unit {
 	}
 
 	public void checkMissile(float delta) {
-		if(this.getClass ().getClassType() != ClassType.Missile)
+		if(this.getClass ().getClassType() != ClassType.Missile || modules.isHullDead())
 			return;
 
 		if(UnityEngine.Random.value <= modules.getFailProbability(delta)) {
