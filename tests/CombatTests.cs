@@ -20,15 +20,15 @@ public class CombatTests
     [Fact]
     public void StrikeMissilesLeaveOneByOneFlyToTheEnemyShipHitAndSinkIt()
     {
-        string output = play(start(),
+        string output = Player.play(start(),
             "click Canvas/GUI/Fire/Tabs/Strike", "enter " + strike + "FireButton", "wait 11", "show",
             "click " + strike + "FireButton",
             ctrlRightClick(700, 100), "wait 1", "show",
-            rightClick(1144, 360), "wait 1", "show",
-            rightClick(640, 144), "wait 1", "show",
+            Player.rightClick(1144, 360), "wait 1", "show",
+            Player.rightClick(640, 144), "wait 1", "show",
             launchHelicopter(),
-            rightClick(640, 576), "wait 1", repeat(13, "click " + strike + "Number/+"), "wait 1",
-            repeat(2, "click " + strike + "Number/-"), "wait 1", "show",
+            Player.rightClick(640, 576), "wait 1", Player.repeat(13, "click " + strike + "Number/+"), "wait 1",
+            Player.repeat(2, "click " + strike + "Number/-"), "wait 1", "show",
             "click " + strike + "FireButton", "wait 2", "show", "wait 12", "show",
             "click " + strike + "FireButton", "wait 3", "show",
             "wait 950", "show");
@@ -60,8 +60,8 @@ public class CombatTests
     [Fact]
     public void MissileCrashesWhenItLosesItsTargetAndGpsMissileRetargetsWhenItsRadarComesOnNearItsDestination()
     {
-        string output = play(start(), launchHelicopter(),
-            rightClick(640, 576), "wait 1", "click Canvas/GUI/Fire/Tabs/Strike", "click " + strike + "FireButton",
+        string output = Player.play(start(), launchHelicopter(),
+            Player.rightClick(640, 576), "wait 1", "click Canvas/GUI/Fire/Tabs/Strike", "click " + strike + "FireButton",
             // the Arleigh Burke fires a Harpoon (GPS) at a position 20 km south of the Luyang
             select(620, 556, 660, 596), "click Canvas/GUI/Fire/Tabs/Strike", ctrlRightClick(640, 130), "wait 1",
             "click " + strike + "FireButton", "wait 1",
@@ -69,7 +69,7 @@ public class CombatTests
             select(620, 124, 650, 164), "click " + status + "ButtonEMCON", "wait 300",
             // the Z-9's radar off: the enemy ship is no longer seen
             select(658, 140, 666, 148), "show", "click " + status + "ButtonEMCON", "wait 3", "show",
-            repeat(45, "wait 10", "show"));
+            Player.repeat(45, "wait 10", "show"));
         List<string> screens = checkedScreens(output, 47);
         Assert.Contains(status + "UnitClass : Z-9", screens[0]);
         Assert.Contains(usa, screens[0]);
@@ -88,16 +88,16 @@ public class CombatTests
     [Fact]
     public void SalvoButtonSetsTheAntiMissilesAnsweringEachIncomingMissileAndTheCiwsTakesTheRest()
     {
-        string output = play(start(),
+        string output = Player.play(start(),
             "click Canvas/GUI/Fire/Tabs/SAM", "click Canvas/GUI/Fire/SAM/SAM(Clone)/Numbers/2",
             launchHelicopter(),
             // the Arleigh Burke fires 4 Harpoons at the Luyang's position
             select(620, 556, 660, 596), "click Canvas/GUI/Fire/Tabs/Strike", ctrlRightClick(640, 130),
-            repeat(3, "click " + strike + "Number/+"), "wait 1", "click " + strike + "FireButton", "wait 1",
+            Player.repeat(3, "click " + strike + "Number/+"), "wait 1", "click " + strike + "FireButton", "wait 1",
             select(620, 124, 650, 164), "click Canvas/GUI/ModulesStates/Tabs/Weapons", "click Canvas/GUI/Fire/Tabs/CIWS",
             "wait 580", "show", "wait 117",
             // the last Harpoon 20 km away: back to x1, where the CIWS rounds fly longer than a frame
-            repeat(19, "button SpeedDown", "wait 1"), repeat(55, "wait 10", "show"));
+            Player.repeat(19, "button SpeedDown", "wait 1"), Player.repeat(55, "wait 10", "show"));
         List<string> screens = checkedScreens(output, 56);
         Assert.Contains(vls + "Name : HQ-16", screens[0]);
         Assert.Contains(vls + "Num : 6", screens[0]);
@@ -119,8 +119,8 @@ public class CombatTests
     [Fact]
     public void RadarsShowWhatTheyReachOverTheSeaAndWhatChinaCannotSeeIsHiddenUnselectedAndNoLongerATarget()
     {
-        string output = play("click Canvas/Server", "wait 1", "show",
-            select(620, 124, 650, 164), rightClick(1144, 360), select(620, 124, 1164, 380), "wait 1", "show",
+        string output = Player.play("click Canvas/Server", "wait 1", "show",
+            select(620, 124, 650, 164), Player.rightClick(1144, 360), select(620, 124, 1164, 380), "wait 1", "show",
             "click " + status + "ButtonEMCON", "wait 2", "show",
             "click " + status + "ButtonEMCON", "wait 2", "show",
             "click " + status + "ButtonEMCON", launchHelicopter(), "show",
@@ -150,7 +150,7 @@ public class CombatTests
     [Fact]
     public void EmconTurnsTheRadarsOffAndOnAndAsksFirstWhenMissilesAreUnderControl()
     {
-        string output = play(start(), launchHelicopter(),
+        string output = Player.play(start(), launchHelicopter(),
             select(620, 556, 660, 596), "click Canvas/GUI/Fire/Tabs/Strike", ctrlRightClick(640, 130),
             "click " + strike + "Number/+", "wait 1", "click " + strike + "FireButton", "wait 1",
             select(620, 124, 650, 164),
@@ -188,7 +188,7 @@ public class CombatTests
     [Fact]
     public void RadarButtonShowsTheCoverageOfEachWorkingRadarAndEnteringAFireOrLaunchButtonItsRange()
     {
-        string output = play(start(),
+        string output = Player.play(start(),
             "click " + status + "ButtonDisplayRadar", "wait 1", "show",
             "click " + status + "ButtonEMCON", "wait 1", "show",
             "click " + status + "ButtonEMCON", "wait 1", "show",
@@ -222,7 +222,7 @@ public class CombatTests
     private static string[] launchHelicopter()
     {
         return new[] { "click Canvas/GUI/Launch&Command/Tabs/Storage", "click Canvas/GUI/Launch&Command/Storage/Multiple(Clone)/Stepup" }
-            .Concat(repeat(19, "button SpeedUp", "wait 1"))
+            .Concat(Player.repeat(19, "button SpeedUp", "wait 1"))
             .Concat(new[] { "wait 10", "click Canvas/GUI/Launch&Command/Tabs/Ready", "wait 1",
                 "click Canvas/GUI/Launch&Command/Ready/Single(Clone)/Launch", "wait 40" }).ToArray();
     }
@@ -232,31 +232,9 @@ public class CombatTests
         return new[] { "mouse " + x0 + " " + y0, "press mouse0", "wait 1", "mouse " + x1 + " " + y1, "wait 1", "release mouse0", "wait 1" };
     }
 
-    private static string[] rightClick(int x, int y)
-    {
-        return new[] { "mouse " + x + " " + y, "press mouse1", "wait 1", "release mouse1" };
-    }
-
     private static string[] ctrlRightClick(int x, int y)
     {
-        return new[] { "press LeftControl" }.Concat(rightClick(x, y)).Concat(new[] { "release LeftControl" }).ToArray();
-    }
-
-    private static string[] repeat(int times, params string[] lines)
-    {
-        return Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
-    }
-
-    private static string play(params object[] parts)
-    {
-        List<string> lines = new List<string>();
-        foreach (object part in parts)
-        {
-            if (part is string) lines.Add((string)part);
-            else lines.AddRange((string[])part);
-        }
-        lines.Add("quit");
-        return Player.play(lines.ToArray());
+        return new[] { "press LeftControl" }.Concat(Player.rightClick(x, y)).Concat(new[] { "release LeftControl" }).ToArray();
     }
 
     // The screens shown, after checking that the game ran without error

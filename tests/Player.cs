@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 
@@ -25,15 +26,29 @@ public class Player : IDisposable
         process.BeginOutputReadLine();
     }
 
-    // Plays the lines and returns all that the player printed until it ended
-    public static string play(params string[] lines)
+    // Plays the lines (each part a line or an array of lines) and returns all that the player printed until it ended
+    public static string play(params object[] parts)
     {
         using (Player player = new Player())
         {
-            player.send(lines);
+            foreach (object part in parts)
+            {
+                if (part is string) player.send((string)part);
+                else player.send((string[])part);
+            }
             player.end();
             return player.getOutput();
         }
+    }
+
+    public static string[] rightClick(int x, int y)
+    {
+        return new[] { "mouse " + x + " " + y, "press mouse1", "wait 1", "release mouse1" };
+    }
+
+    public static string[] repeat(int times, params string[] lines)
+    {
+        return Enumerable.Repeat(lines, times).SelectMany(l => l).ToArray();
     }
 
     public void send(params string[] lines)
@@ -71,7 +86,7 @@ public class Player : IDisposable
         process.Dispose();
     }
 
-    private static string sourceDirectory()
+    public static string sourceDirectory()
     {
         DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory);
         while (!File.Exists(System.IO.Path.Combine(directory.FullName, "NavalGame.slnx"))) directory = directory.Parent;

@@ -17,7 +17,7 @@ public class PlayingTests
     // One player run each, shared by the tests of the jobs it plays
     private static readonly Lazy<string> selectionRun = new Lazy<string>(() => play(
         selectOwnShip, "show",
-        rightClick(650, 150), "wait 40", "show",
+        Player.rightClick(650, 150), "wait 40", "show",
         "click Canvas/GUI/ModulesStates/Tabs/Sensors", "wait 1", "show",
         "enter " + status + "ButtonStop", "wait 5", "show", "wait 6", "show", "exit " + status + "ButtonStop", "wait 1",
         "click Canvas/GUI/Fire/Tabs/Strike", "wait 1",
@@ -27,12 +27,12 @@ public class PlayingTests
     private static readonly Lazy<string> targetRun = new Lazy<string>(() => play(
         "show", selectOwnShip, "show",
         "mouse 1144 360", "wait 2", "show",
-        rightClick(1144, 360), "wait 1", "show",
-        "press LeftControl", rightClick(700, 100), "release LeftControl", "wait 1", "show",
-        buttons("SpeedUp", 19), rightClick(760, 180), "wait 5", "show",
+        Player.rightClick(1144, 360), "wait 1", "show",
+        "press LeftControl", Player.rightClick(700, 100), "release LeftControl", "wait 1", "show",
+        buttons("SpeedUp", 19), Player.rightClick(760, 180), "wait 5", "show",
         "mouse 300 600", "press mouse0", "wait 1", "mouse 340 640", "wait 1", "release mouse0", "wait 1", "show"));
     private static readonly Lazy<string> controlsRun = new Lazy<string>(() => play(
-        "show", buttons("SpeedUp", 21), "show", selectOwnShip, rightClick(760, 180), "wait 5",
+        "show", buttons("SpeedUp", 21), "show", selectOwnShip, Player.rightClick(760, 180), "wait 5",
         "button Pause", "wait 1", "show", "wait 20", "show", "button Pause", "wait 5", "show",
         buttons("SpeedDown", 21), "show",
         "press Escape", "wait 1", "release Escape", "press Escape", "wait 1", "release Escape", "wait 1", "click Canvas/Menu/Exit",
@@ -84,10 +84,10 @@ public class PlayingTests
     public void RightClickMovesTheShipAroundLandAndRefusesLandOrOutsideTheMap()
     {
         string output = play(selectOwnShip, buttons("SpeedUp", 19),
-            rightClick(640, 153), "wait 100", "show", "wait 570", "show",
-            rightClick(640, 560), "wait 1", "show",
-            rightClick(640, 360), "wait 1", rightClick(1279, 360), "wait 1", "show",
-            "press LeftShift", rightClick(700, 500), "release LeftShift", "wait 1", "show");
+            Player.rightClick(640, 153), "wait 100", "show", "wait 570", "show",
+            Player.rightClick(640, 560), "wait 1", "show",
+            Player.rightClick(640, 360), "wait 1", Player.rightClick(1279, 360), "wait 1", "show",
+            "press LeftShift", Player.rightClick(700, 500), "release LeftShift", "wait 1", "show");
         string[] screens = checkedScreens(output, 5);
         // a short move north (12 km): turns, runs at full speed, stops at its end
         int[] ship = points(unitLine(screens[0], "player"))[0];
@@ -142,7 +142,7 @@ public class PlayingTests
     [Fact]
     public void SpeedButtonsSetTheShareOfMaximumSpeedAndStopRemovesThePath()
     {
-        string output = play(buttons("SpeedUp", 19), selectOwnShip, rightClick(760, 180),
+        string output = play(buttons("SpeedUp", 19), selectOwnShip, Player.rightClick(760, 180),
             "click " + status + "SpeedList/OneThird", "wait 30", "show",
             "click " + status + "SpeedList/TwoThird", "wait 30", "show",
             "click " + status + "SpeedList/Full", "wait 30", "show",
@@ -271,7 +271,7 @@ public class PlayingTests
         string previous = Directory.GetCurrentDirectory();
         try
         {
-            Directory.SetCurrentDirectory(sourceDirectory());
+            Directory.SetCurrentDirectory(Player.sourceDirectory());
             Assert.True(gameInProcess.Value);
             rules();
         }
@@ -284,25 +284,13 @@ public class PlayingTests
     // Plays a server game: the lines after its start
     private static string play(params object[] lines)
     {
-        List<string> all = new List<string> { "click Canvas/Server", "wait 1" };
-        foreach (object l in lines)
-        {
-            if (l is string s) all.Add(s);
-            else all.AddRange((string[])l);
-        }
-        all.Add("quit");
-        return Player.play(all.ToArray());
-    }
-
-    private static string[] rightClick(int x, int y)
-    {
-        return new[] { "mouse " + x + " " + y, "press mouse1", "wait 1", "release mouse1" };
+        return Player.play(new object[] { "click Canvas/Server", "wait 1" }.Concat(lines).ToArray());
     }
 
     // An input-manager button pressed that many times, a frame apart
     private static string[] buttons(string name, int times)
     {
-        return Enumerable.Repeat(new[] { "button " + name, "wait 1" }, times).SelectMany(l => l).ToArray();
+        return Player.repeat(times, "button " + name, "wait 1");
     }
 
     private static string[] checkedScreens(string output, int count, bool noPlayerComplaint = true)
@@ -334,12 +322,5 @@ public class PlayingTests
     private static List<int[]> points(string text)
     {
         return Regex.Matches(text, "\\((-?\\d+), (-?\\d+)\\)").Select(m => new[] { int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value) }).ToList();
-    }
-
-    private static string sourceDirectory()
-    {
-        DirectoryInfo directory = new DirectoryInfo(AppContext.BaseDirectory);
-        while (!File.Exists(System.IO.Path.Combine(directory.FullName, "NavalGame.slnx"))) directory = directory.Parent;
-        return System.IO.Path.Combine(directory.FullName, "src");
     }
 }

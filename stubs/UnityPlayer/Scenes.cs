@@ -137,7 +137,7 @@ public class Scenes
         GameObject numbers = ui(sam, "Numbers");
         OnOffGroup numbersGroup = numbers.AddComponent<OnOffGroup>();
         for (int i = 1; i <= 4; i++) onOff(numbers, "" + i, numbersGroup, null, i == 1, "buttonClick" + i, true);
-        text(image(sam, "Firing").gameObject, "Label", "FIRING");
+        firing(sam);
 
         GameObject strike = ui(fire, "Strike");
         MissileStrikeBehaviour strikeBehaviour = strike.AddComponent<MissileStrikeBehaviour>();
@@ -147,12 +147,12 @@ public class Scenes
         Button fireButton = button(strike, "FireButton", inputs, "buttonClickFire", true);
         text(fireButton.gameObject, "Label", "FIRE");
         range(toolTip(fireButton.gameObject, ""), "showMissileRange", strikeBehaviour, "unshowMissileRange");
-        text(image(strike, "Firing").gameObject, "Label", "FIRING");
+        firing(strike);
 
         GameObject ciws = ui(fire, "CIWS");
         ciws.AddComponent<CIWSBehaviour>();
         text(ciws, "Name");
-        text(image(ciws, "Firing").gameObject, "Label", "FIRING");
+        firing(ciws);
 
         GameObject modulesUI = ui(templates, "ModulesUI");
         foreach (string name in new string[] { "Template1", "Template2", "Template3", "Template4" })
@@ -228,6 +228,14 @@ public class Scenes
         text(display.Contains("/") ? ui(number, "Display") : number, "Text");
         button(number, "-", inputs, minus, true);
         button(number, "+", inputs, plus, true);
+    }
+
+    // The firing indicator, shown by the fire panel while its row fires
+    private static void firing(GameObject row)
+    {
+        GameObject indicator = image(row, "Firing").gameObject;
+        text(indicator, "Label", "FIRING");
+        indicator.SetActive(false);
     }
 
     private static ToolTip toolTip(GameObject o, string value)
