@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Networking.NetworkTransport (UNET's low-level API): real UDP between processes, on 127.0.0.0/8 only.
-// Each datagram starts with a 10-byte header: kind (connect, ack, data, disconnect), the sender's local connection id,
+// Each datagram starts with a 10-byte header: kind (connect, ack, data), the sender's local connection id,
 // the receiver's connection id when the sender knows it (0 otherwise), and the channel. A receiver names a connection by
 // (remote endpoint, remote connection id), so several connections between the same two hosts work. No timeouts, no retransmission.
 using System;
@@ -15,7 +15,6 @@ namespace UnityEngine.Networking
         private const byte KindConnect = 1;
         private const byte KindAck = 2;
         private const byte KindData = 3;
-        private const byte KindDisconnect = 4;
         private const int HeaderSize = 10;
         private const int MaxDatagram = 65507;
 
@@ -139,21 +138,7 @@ namespace UnityEngine.Networking
             return error == (byte)NetworkError.Ok;
         }
 
-        public static bool Disconnect(int hostId, int connectionId, out byte error)
-        {
-            Host host = findHost(hostId);
-            Connection c;
-            if (host == null || !host.byLocalId.TryGetValue(connectionId, out c))
-            {
-                error = (byte)(host == null ? NetworkError.WrongHost : NetworkError.WrongConnection);
-                return false;
-            }
-            error = send(host, c, KindDisconnect, 0, null, 0);
-            removeConnection(host, c);
-            return true;
-        }
-
-        // One event per call, without blocking: ConnectEvent, DataEvent, DisconnectEvent, or Nothing.
+        // One event per call, without blocking: ConnectEvent, DataEvent, or Nothing.
         public static NetworkEventType Receive(out int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error)
         {
             hostId = -1;
@@ -279,12 +264,6 @@ namespace UnityEngine.Networking
                     Array.Copy(datagram, HeaderSize, data, 0, data.Length);
                     s_Events.Enqueue(new Event { type = NetworkEventType.DataEvent, hostId = host.id, connectionId = c.localId, channelId = channel, data = data });
                     break;
-                case KindDisconnect:
-                    if (c == null && host.byLocalId.TryGetValue(target, out c) && !(c.remoteId == 0 && c.remote.Equals(from))) c = null;
-                    if (c == null) return;
-                    removeConnection(host, c);
-                    s_Events.Enqueue(new Event { type = NetworkEventType.DisconnectEvent, hostId = host.id, connectionId = c.localId });
-                    break;
             }
         }
 
@@ -307,12 +286,6 @@ namespace UnityEngine.Networking
             host.byRemote[(from, remoteId)] = c;
             s_Events.Enqueue(new Event { type = NetworkEventType.ConnectEvent, hostId = host.id, connectionId = c.localId });
             return c;
-        }
-
-        private static void removeConnection(Host host, Connection c)
-        {
-            host.byLocalId.Remove(c.localId);
-            if (c.remoteId != 0) host.byRemote.Remove((c.remote, c.remoteId));
         }
     }
 }

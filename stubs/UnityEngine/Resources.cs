@@ -14,11 +14,6 @@ namespace UnityEngine
             return Load(path, typeof(GameObject));
         }
 
-        public static T Load<T>(string path) where T : Object
-        {
-            return (T)Load(path, typeof(T));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             KeyValuePair<string, Type> key = new KeyValuePair<string, Type>(path, systemTypeInstance);

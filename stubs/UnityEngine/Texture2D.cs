@@ -81,11 +81,6 @@ namespace UnityEngine
             return Color.Lerp(bottom, top, ty);
         }
 
-        // Nothing to upload: pixels are read back directly.
-        public void Apply()
-        {
-        }
-
         private static int wrap(int i, int n)
         {
             int r = i % n;

@@ -1,9 +1,9 @@
-// Stand-in for Unity's UnityEngine.Time: a fixed frame time (0.05 s unless set through the hook setDeltaTime), game time and frame count.
+// Stand-in for Unity's UnityEngine.Time: a fixed frame time (0.05 s), game time and frame count.
 namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_DeltaTime = 0.05f;
+        private const float s_DeltaTime = 0.05f;
 
         public static float deltaTime
         {
@@ -14,12 +14,6 @@ namespace UnityEngine
         public static float time { get; private set; }
 
         public static int frameCount { get; private set; }
-
-        // Hook: the frame time of every following frame.
-        public static void setDeltaTime(float seconds)
-        {
-            s_DeltaTime = seconds;
-        }
 
         internal static void endFrame()
         {

@@ -44,12 +44,6 @@ namespace UnityEngine
             get { return m_Parent is null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
 
-        public Quaternion localRotation
-        {
-            get { return m_LocalRotation; }
-            set { m_LocalRotation = value; }
-        }
-
         public Quaternion rotation
         {
             get { return m_Parent is null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
@@ -100,16 +94,6 @@ namespace UnityEngine
                 rotation = worldRotation;
                 m_LocalScale = p is null ? worldScale : divide(worldScale, p.lossyScale);
             }
-        }
-
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
         }
 
         // Walks the children by index, as Unity does (children added during the walk are visited).

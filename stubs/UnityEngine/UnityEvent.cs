@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events.UnityEvent: runtime listeners (AddListener) and persistent calls — (target, method name, argument)
+// Stand-in for Unity's UnityEngine.Events.UnityEvent: persistent calls — (target, method name, argument)
 // wired as in a scene, added through the hook addPersistentListener (not a Unity member) and copied by Instantiate.
 using System;
 using System.Collections.Generic;
@@ -6,8 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     public abstract class UnityEventBase
     {
         private sealed class PersistentCall
@@ -83,7 +81,7 @@ namespace UnityEngine.Events
             return false;
         }
 
-        // A copy for Instantiate: persistent calls with targets and engine-object arguments remapped into the copied subtree; no runtime listeners.
+        // A copy for Instantiate: persistent calls with targets and engine-object arguments remapped into the copied subtree.
         internal UnityEventBase copy(Dictionary<Object, Object> map)
         {
             UnityEventBase result = (UnityEventBase)Activator.CreateInstance(GetType(), true);
@@ -103,39 +101,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        private readonly List<UnityAction> m_Listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            m_Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            m_Listeners.Remove(call);
-        }
-
-        // Removes the runtime listeners only, as Unity (persistent calls stay).
-        public void RemoveAllListeners()
-        {
-            m_Listeners.Clear();
-        }
-
-        // Persistent calls first, then runtime listeners, as Unity; an exception in one is logged as Unity logs it and the others still run.
         public void Invoke()
         {
             invokePersistentCalls();
-            foreach (UnityAction listener in m_Listeners.ToArray())
-            {
-                try
-                {
-                    listener();
-                }
-                catch (Exception e)
-                {
-                    Engine.logException(e);
-                }
-            }
         }
     }
 }
