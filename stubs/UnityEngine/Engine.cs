@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in (not a Unity type): the hooks the console player drives — the live objects, and one frame
-// (Start, Update, mouse-over events, end-of-frame destruction, scene swap, end-of-frame input and time bookkeeping).
+// (Start, mouse-over events, Update, end-of-frame destruction, scene swap, end-of-frame input and time bookkeeping).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -54,15 +54,15 @@ namespace UnityEngine
                 }
             }
 
-            // (2) Update.
+            // (2) Mouse-over events on the collider under the pointer, before Update as in Unity.
+            mouseEvents();
+
+            // (3) Update.
             foreach (MonoBehaviour b in behaviours())
             {
                 if (!b.m_Started || b.m_Destroyed || !b.enabled || !b.m_GameObject.activeInHierarchy) continue;
                 sendMessage(b, "Update");
             }
-
-            // (3) Mouse-over events on the collider under the pointer.
-            mouseEvents();
 
             // (4) Destroys due by now.
             applyDestroys();
