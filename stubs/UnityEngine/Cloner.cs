@@ -102,7 +102,7 @@ namespace UnityEngine
         }
 
         // The instance fields a copy takes: those declared below the engine's own bookkeeping classes
-        // (Object, Component, Transform), public and private, except [NonSerialized], readonly and delegate fields.
+        // (Object, Component, Transform), except [NonSerialized], readonly and delegate fields, and a script's private fields.
         private static FieldInfo[] fieldsOf(Type type)
         {
             FieldInfo[] result;
@@ -113,6 +113,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (!f.IsPublic && t.Assembly != typeof(Object).Assembly) continue; // a script's private fields are not serialised
                     fields.Add(f);
                 }
             }
