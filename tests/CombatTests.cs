@@ -20,7 +20,7 @@ public class CombatTests
     [Fact]
     public void StrikeMissilesLeaveOneByOneFlyToTheEnemyShipHitAndSinkIt()
     {
-        string output = Player.play(start(),
+        string output = Player.play(start(), "show",
             "click Canvas/GUI/Fire/Tabs/Strike", "enter " + strike + "FireButton", "wait 11", "show",
             "click " + strike + "FireButton",
             ctrlRightClick(700, 100), "wait 1", "show",
@@ -32,7 +32,12 @@ public class CombatTests
             "click " + strike + "FireButton", "wait 2", "show", "wait 12", "show",
             "click " + strike + "FireButton", "wait 3", "show",
             "wait 950", "show");
-        List<string> screens = checkedScreens(output, 9);
+        List<string> screens = checkedScreens(output, 10);
+        // only the first tab's panel shown until the Strike tab is clicked
+        Assert.Contains("Canvas/GUI/Fire/SAM/SAM(Clone)/Name : HQ-16", screens[0]);
+        Assert.DoesNotContain(strike, screens[0]);
+        Assert.DoesNotContain("Canvas/GUI/Fire/CIWS/", screens[0]);
+        screens.RemoveAt(0);
         // each refusal of canFireMessage in the fire button's tooltip, and the button disabled
         Assert.Contains(strike + "Left/Text : LEFT : 14", screens[0]);
         Assert.Contains(toolTip + " : NO TARGET", screens[0]);
@@ -55,6 +60,8 @@ public class CombatTests
         string sinking = output.Substring(0, output.IndexOf("Log message : A Arleigh Burke has been destroyed"));
         Assert.True(count(sinking, "Log message : A YJ-83 hit a Arleigh Burke") >= 2, sinking);
         Assert.DoesNotContain(usa, screens[8]);
+        // the sunk ship's modules left the game with it
+        Assert.DoesNotContain("Null parent for missile controller", output);
     }
 
     [Fact]
@@ -89,7 +96,8 @@ public class CombatTests
     public void SalvoButtonSetsTheAntiMissilesAnsweringEachIncomingMissileAndTheCiwsTakesTheRest()
     {
         string output = Player.play(start(),
-            "click Canvas/GUI/Fire/Tabs/SAM", "click Canvas/GUI/Fire/SAM/SAM(Clone)/Numbers/2",
+            // a position target does not keep the anti-missiles from answering
+            ctrlRightClick(700, 100), "click Canvas/GUI/Fire/Tabs/SAM", "click Canvas/GUI/Fire/SAM/SAM(Clone)/Numbers/2",
             launchHelicopter(),
             // the Arleigh Burke fires 4 Harpoons at the Luyang's position
             select(620, 556, 660, 596), "click Canvas/GUI/Fire/Tabs/Strike", ctrlRightClick(640, 130),

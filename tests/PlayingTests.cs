@@ -16,7 +16,7 @@ public class PlayingTests
 
     // One player run each, shared by the tests of the jobs it plays
     private static readonly Lazy<string> selectionRun = new Lazy<string>(() => play(
-        selectOwnShip, "show",
+        selectOwnShip, "show", "click Canvas/GUI/ModulesStates/Tabs/Ship&Prop",
         Player.rightClick(650, 150), "wait 40", "show",
         "click Canvas/GUI/ModulesStates/Tabs/Sensors", "wait 1", "show",
         "enter " + status + "ButtonStop", "wait 5", "show", "wait 6", "show", "exit " + status + "ButtonStop", "wait 1",
@@ -50,15 +50,12 @@ public class PlayingTests
         Assert.Contains(status + "SpeedIndicator/SpeedValue/SpeedValueText : 0m/s", screens[0]);
         Assert.Contains("Canvas/GUI/ModulesStates/Weapons/Template1/Header : VLS", screens[0]);
         Assert.Contains("Canvas/GUI/ModulesStates/Weapons/Template1/List1/Weapon(Clone)/Name : YJ-83", screens[0]);
-        Assert.Contains("Canvas/GUI/ModulesStates/Ship&Prop/Template1/Text1 : FUEL LEFT : 200000 / 200000", screens[0]);
         Assert.Contains("Canvas/GUI/Fire/SAM/SAM(Clone)/Name : HQ-16", screens[0]);
-        Assert.Contains("Canvas/GUI/Fire/Strike/Strike(Clone)/Name : YJ-83", screens[0]);
-        Assert.Contains("Canvas/GUI/Fire/CIWS/CIWS(Clone)/Name : CIWS", screens[0]);
         Assert.Contains("Canvas/GUI/Launch&Command/Storage/Multiple(Clone)/Name : Z-9", screens[0]);
         // kept up to date while the ship gets under way
         Assert.Contains(status + "SpeedIndicator/SpeedValue/SpeedValueText : 2m/s", screens[1]);
         Assert.Matches(status + "RangeIndicator/RangeUnit/RangeUnitText : \\d+ km", screens[1]);
-        Assert.DoesNotContain("FUEL LEFT : 200000 /", screens[1]);
+        Assert.Matches("Canvas/GUI/ModulesStates/Ship&Prop/Template1/Text1 : FUEL LEFT : 1\\d{5} / 200000", screens[1]);
         // a tab shows its own panel only
         Assert.Contains("Canvas/GUI/ModulesStates/Sensors/Template1/Header : Radar", screens[2]);
         Assert.DoesNotContain("Canvas/GUI/ModulesStates/Weapons/", screens[2]);

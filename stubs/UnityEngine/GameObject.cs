@@ -266,9 +266,10 @@ namespace UnityEngine
             return null;
         }
 
+        // As in Unity, a path is followed from an active object down to children that may be inactive
         private static GameObject findPath(GameObject go, string[] segments, int index)
         {
-            if (!go.m_ActiveSelf || go.name != segments[index]) return null;
+            if ((index == 0 && !go.m_ActiveSelf) || go.name != segments[index]) return null;
             if (index == segments.Length - 1) return go;
             foreach (Transform child in go.m_Transform.m_Children)
             {

@@ -205,6 +205,7 @@ public class Scenes
         {
             GameObject panel = ui(parent, names[i]);
             panel.GetComponent<RectTransform>().sizeDelta = size;
+            panel.SetActive(i == 0);
             onOff(tabButtons, names[i], group, panel, i == 0, null);
         }
     }

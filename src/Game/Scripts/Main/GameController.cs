@@ -448,6 +448,10 @@ public class GameController : MonoBehaviour
         {
             units.Remove(u);
             u.destroy();
+            foreach (Tuple<Module, ModuleData> t in u.getModules())
+            {
+                removeModuleData(t._2);
+            }
             //if it's a selected unit or an object in the info window, remove it
             if (selectedUnits.Contains(u))
             {

@@ -486,7 +486,7 @@ public class DeployedUnit : Unit {
 			return "NO COMMAND";
 		if(target == null && positionTarget == null)
 			return "NO TARGET";
-		if(positionTarget != null && !missileClass.hasGPSGuidance()) 
+		if(target == null && positionTarget != null && !missileClass.hasGPSGuidance()) 
 			return "CAN ONLY BE LAUNCHED AT A DIRECT TARGET";
 		if(target != null && !missileClass.canHit(target.getClass().getClassType())) 
 			return "CANNOT HIT TARGET";
