@@ -16,17 +16,18 @@ public class MultiplayerTests
             using (Player server = new Player("UnityPlayer", master))
             using (Player client = new Player("UnityPlayer", master))
             {
-                server.send("click Canvas/Server", "wait 1000000");
+                server.send("click Canvas/Server");
+                Assert.True(playUntil(server, "Connected to master server"));
                 Assert.True(masterServer.waitFor("Game server at"));
-                Assert.True(playUntil(client, "wait 5", "Connected to master server"));
+                Assert.True(playUntil(client, "Connected to master server", 1, server));
                 client.send("click Canvas/Client");
-                Assert.True(playUntil(client, "wait 5", "Game server available at"));
+                Assert.True(playUntil(client, "Game server available at", 1, server));
                 client.send("choose Canvas/Panel/List/ServerInfo(Clone)/Country 0", "click Canvas/Panel/List/ServerInfo(Clone)/Connect");
-                Assert.True(playUntil(client, "wait 5", "Connected to server"));
-                Assert.True(playUntil(client, "wait 5", "Stored units created"));
+                Assert.True(playUntil(client, "Connected to server", 1, server));
+                Assert.True(playUntil(client, "Stored units created", 1, server));
                 client.send("wait 20", "mouse 620 556", "press mouse0", "wait 1", "mouse 660 596", "wait 1", "release mouse0", "wait 1",
                     "click Canvas/GUI/Fire/Tabs/Strike", "button Pause", "wait 1", "mouse 760 620", "press mouse1", "wait 1", "release mouse1");
-                Assert.True(playUntil(client, "wait 5", "New path & pos received", 4));
+                Assert.True(playUntil(client, "New path & pos received", 4, server));
                 client.send("wait 100", "show");
                 Assert.True(client.waitFor("== end of screen"));
                 string output = client.getOutput();
@@ -35,16 +36,22 @@ public class MultiplayerTests
                 Assert.Contains("Strike(Clone)/Left/Text : LEFT : 14", output);
                 Assert.Matches("Unit Sprites/Units/Navy/player at \\(640, 576\\)\\s+Line Direction .*\\s+Line Path ", output);
                 Assert.Contains("Info/Canvas/Text(Clone) : Speed : ", output);
+                // the server player quits: the client is disconnected and ends
+                server.send("quit");
+                client.send("wait 1000000");
+                Assert.True(client.waitFor("Disconnected from server"));
+                Assert.True(client.hasEnded(30));
             }
         }
     }
 
-    // Plays the line again and again, as a user waits watching the screen, until the text has come that many times
-    private static bool playUntil(Player player, string line, string text, int count = 1)
+    // Plays a few frames on the player (and the other) again and again, as users wait watching the screen, until the text has come that many times
+    private static bool playUntil(Player player, string text, int count = 1, Player other = null)
     {
         for (int i = 0; i < 600; i++)
         {
-            player.send(line);
+            player.send("wait 5");
+            other?.send("wait 5");
             Thread.Sleep(100);
             if (Regex.Matches(player.getOutput(), Regex.Escape(text)).Count >= count) return true;
         }

@@ -64,6 +64,12 @@ public class Player : IDisposable
         process.WaitForExit();
     }
 
+    // Waits until the program has ended by itself, and answers whether it did
+    public bool hasEnded(int seconds)
+    {
+        return process.WaitForExit(seconds * 1000);
+    }
+
     // Waits until the output holds the text, and answers whether it came
     public bool waitFor(string text, int seconds = 120)
     {

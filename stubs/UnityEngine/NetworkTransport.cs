@@ -1,7 +1,9 @@
 // Stand-in for Unity's UnityEngine.Networking.NetworkTransport (UNET's low-level API): real UDP between processes, on 127.0.0.0/8 only.
-// Each datagram starts with a 10-byte header: kind (connect, ack, data), the sender's local connection id,
+// Each datagram starts with a 10-byte header: kind (connect, ack, data, disconnect), the sender's local connection id,
 // the receiver's connection id when the sender knows it (0 otherwise), and the channel. A receiver names a connection by
-// (remote endpoint, remote connection id), so several connections between the same two hosts work. No timeouts, no retransmission.
+// (remote endpoint, remote connection id), so several connections between the same two hosts work. A connect request is repeated
+// until acknowledged, for a few seconds, then disconnected; a process that ends disconnects its connections from their peers.
+// No timeouts on live connections, no retransmission of data.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -15,6 +17,9 @@ namespace UnityEngine.Networking
         private const byte KindConnect = 1;
         private const byte KindAck = 2;
         private const byte KindData = 3;
+        private const byte KindDisconnect = 4;
+        private const int ConnectRetryMs = 500;
+        private const int ConnectTimeoutMs = 5000;
         private const int HeaderSize = 10;
         private const int MaxDatagram = 65507;
 
@@ -23,6 +28,8 @@ namespace UnityEngine.Networking
             internal int localId;
             internal IPEndPoint remote;
             internal int remoteId;
+            internal long connectStarted;
+            internal long connectSent;
         }
 
         private sealed class Host
@@ -46,6 +53,17 @@ namespace UnityEngine.Networking
         private static readonly List<Host> s_Hosts = new List<Host>();
         private static readonly Queue<Event> s_Events = new Queue<Event>();
         private static readonly byte[] s_ReceiveBuffer = new byte[65536];
+
+        static NetworkTransport()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                foreach (Host host in s_Hosts)
+                {
+                    foreach (Connection c in host.byLocalId.Values) send(host, c, KindDisconnect, 0, null, 0);
+                }
+            };
+        }
 
         public static void Init(GlobalConfig config)
         {
@@ -103,7 +121,8 @@ namespace UnityEngine.Networking
                 error = (byte)NetworkError.WrongHost;
                 return 0;
             }
-            Connection c = new Connection { localId = host.nextConnectionId++, remote = new IPEndPoint(ip, port), remoteId = 0 };
+            Connection c = new Connection { localId = host.nextConnectionId++, remote = new IPEndPoint(ip, port), remoteId = 0, connectStarted = Environment.TickCount64 };
+            c.connectSent = c.connectStarted;
             host.byLocalId[c.localId] = c;
             error = send(host, c, KindConnect, 0, null, 0);
             return c.localId;
@@ -138,7 +157,7 @@ namespace UnityEngine.Networking
             return error == (byte)NetworkError.Ok;
         }
 
-        // One event per call, without blocking: ConnectEvent, DataEvent, or Nothing.
+        // One event per call, without blocking: ConnectEvent, DataEvent, DisconnectEvent, or Nothing.
         public static NetworkEventType Receive(out int hostId, out int connectionId, out int channelId, byte[] buffer, int bufferSize, out int receivedSize, out byte error)
         {
             hostId = -1;
@@ -147,6 +166,7 @@ namespace UnityEngine.Networking
             receivedSize = 0;
             error = (byte)NetworkError.Ok;
             if (s_Events.Count == 0) pump();
+            if (s_Events.Count == 0) retryConnects();
             if (s_Events.Count == 0) return NetworkEventType.Nothing;
             Event ev = s_Events.Dequeue();
             hostId = ev.hostId;
@@ -211,6 +231,26 @@ namespace UnityEngine.Networking
             return (byte)NetworkError.Ok;
         }
 
+        // Repeats the connect requests not yet acknowledged (once the datagrams waiting are read); past the timeout, disconnects them.
+        private static void retryConnects()
+        {
+            long now = Environment.TickCount64;
+            foreach (Host host in s_Hosts)
+            {
+                foreach (Connection c in new List<Connection>(host.byLocalId.Values))
+                {
+                    if (c.remoteId != 0 || now - c.connectSent < ConnectRetryMs) continue;
+                    if (now - c.connectStarted >= ConnectTimeoutMs)
+                    {
+                        disconnect(host, c);
+                        continue;
+                    }
+                    c.connectSent = now;
+                    send(host, c, KindConnect, 0, null, 0);
+                }
+            }
+        }
+
         // Reads datagrams until one yields an event (or none is waiting).
         private static void pump()
         {
@@ -264,6 +304,9 @@ namespace UnityEngine.Networking
                     Array.Copy(datagram, HeaderSize, data, 0, data.Length);
                     s_Events.Enqueue(new Event { type = NetworkEventType.DataEvent, hostId = host.id, connectionId = c.localId, channelId = channel, data = data });
                     break;
+                case KindDisconnect:
+                    if (c != null) disconnect(host, c);
+                    break;
             }
         }
 
@@ -275,6 +318,14 @@ namespace UnityEngine.Networking
             host.byRemote[(from, remoteId)] = c;
             s_Events.Enqueue(new Event { type = NetworkEventType.ConnectEvent, hostId = host.id, connectionId = c.localId });
             return c;
+        }
+
+        // The connection ends: a DisconnectEvent, and its id is no longer known.
+        private static void disconnect(Host host, Connection c)
+        {
+            host.byLocalId.Remove(c.localId);
+            host.byRemote.Remove((c.remote, c.remoteId));
+            s_Events.Enqueue(new Event { type = NetworkEventType.DisconnectEvent, hostId = host.id, connectionId = c.localId });
         }
 
         // The peer acknowledges our connection `target`: a ConnectEvent with our own id.
