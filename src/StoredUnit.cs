@@ -84,9 +84,9 @@ public class StoredUnit: Unit
      **/
     public DeployedUnit deploy()
     {
+        Assert.IsNotNull(store);
         var position = GameController.fromID(store.getParent()).getPosition();
         
-        Assert.IsNotNull(store);
         store.removeFromStored(this);
         DeployedUnit result = new DeployedUnit(this, position);
         

@@ -12,11 +12,11 @@ public class Player : IDisposable
     private readonly Process process;
     private readonly StringBuilder output = new StringBuilder();
 
-    public Player(string program = "UnityPlayer", string masterServer = MasterServer, string arguments = "")
+    public Player(string program = "UnityPlayer", string masterServer = MasterServer, string arguments = "", string workingDirectory = null)
     {
         string dll = System.IO.Path.Combine(AppContext.BaseDirectory, program + ".dll");
         ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet", "\"" + dll + "\" " + arguments);
-        start.WorkingDirectory = sourceDirectory();
+        start.WorkingDirectory = workingDirectory ?? sourceDirectory();
         start.Environment["MASTER_SERVER"] = masterServer;
         start.RedirectStandardInput = true;
         start.RedirectStandardOutput = true;

@@ -204,25 +204,21 @@ public class PlayingTests
         {
             DeployedUnit luyang = GameController.getDeployedUnits()[1];
             Assert.Equal("Luyang", luyang.getClass().getName());
-            TextWriter console = Console.Out;
-            StringWriter log = new StringWriter();
-            Console.SetOut(log);
-            try
+            string[] answers = logMessages(() =>
             {
                 foreach (string order in new[] { "set", "set course 10", "set speed", "set speed 30", "set altitude 100", "set altitude 0",
-                    "launch 3 Chopper with Light", "launch 1 Chopper with Light", "set speed 10" })
+                    "launch 3 Chopper with Light", "launch 1 Chopper with Light",
+                    "launch 1 Chopper", "launch 1 Nothing with Light", "prepare 1", "prepare 1 Nothing with Light", "takeoff",
+                    "set speed fast", "set altitude high", "set speed 10" })
                     Requests.unitOrder(luyang, order);
                 Requests.moveUnit(luyang, new Vertex(5e5, -7e5, 0));
                 GameController.setGameSpeed(20);
                 for (int i = 0; i < 30; i++) Engine.runFrame();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            string[] answers = Regex.Matches(log.ToString(), "Log message : (.*)").Select(m => m.Groups[1].Value.TrimEnd()).ToArray();
+            });
             Assert.Equal(new[] { "Unknown set command", "Unknown set command", "Invalid set speed command", "The new speed is invalid",
-                "The new altitude is invalid", "New altitude set !", "FAIL", "The 1 Z-9 will be launched ASAP !", "New speed set !" }, answers);
+                "The new altitude is invalid", "New altitude set !", "FAIL", "The 1 Z-9 will be launched ASAP !",
+                "Invalid launch command", "FAIL", "Invalid prepare command", "FAIL", "Invalid takeoff command",
+                "The new speed is invalid", "The new altitude is invalid", "New speed set !" }, answers);
             // launch only answers; the set speed holds on the next path
             Assert.Equal(3, GameController.getDeployedUnits().Count);
             Assert.Equal(0, luyang.getSpeedButtonIndex());
@@ -248,6 +244,84 @@ public class PlayingTests
                 && o.transform.parent.parent.name == "Info").Select(o => o.name + " : " + o.GetComponent<Text>().text).ToArray();
             Assert.Equal(new[] { "Text(Clone) : Arleigh Burke", "RedText(Clone) : NO COMMAND", "RedText(Clone) : NO BRIDGE", "Text(Clone) : ????" }, infos);
         });
+    }
+
+    [Fact]
+    public void GpsMissileWithNoEnemyLeftToTakeAsTargetWhenItsRadarComesOnCrashes()
+    {
+        inGame(() =>
+        {
+            DeployedUnit harpoon = new DeployedUnit(GameController.classFromUniqueName("Harpoon"), new Vertex(5e5, -5e5, 10));
+            harpoon.setGPSGuided();
+            harpoon.setEMCON(false);
+            List<DeployedUnit> units = GameController.getDeployedUnits(), all = units.ToList();
+            units.RemoveAll(u => u.getClass().getCountry() != harpoon.getClass().getCountry());
+            units.Add(harpoon);
+            try
+            {
+                harpoon.setPath(PathFinding.findPath(harpoon, new Vertex(5e5, -5.1e5, 10)));
+                Assert.Equal(new[] { "A Harpoon lost its target and crashed" }, logMessages(() =>
+                {
+                    harpoon.checkMissile(0.05f);
+                    harpoon.checkMissile(0.05f);
+                }));
+            }
+            finally
+            {
+                units.Clear();
+                units.AddRange(all);
+            }
+        });
+    }
+
+    [Fact]
+    public void ShipWhosePropellersAreDestroyedBurnsNoFuelStandingStill()
+    {
+        inGame(() =>
+        {
+            DeployedUnit kongo = GameController.getDeployedUnits()[2];
+            float fuel = kongo.getFuelLeft(kongo.getMainFuelType());
+            foreach (Tuple<Module, ModuleData> module in kongo.getModules())
+                if (module._1 is PropellerModule) Requests.setHealth(module._2, 0);
+            for (int i = 0; i < 2; i++) Engine.runFrame();
+            Assert.Equal(fuel, kongo.getFuelLeft(kongo.getMainFuelType()));
+        });
+    }
+
+    [Fact]
+    public void LandingWithNoPathToTheShipIsRefused()
+    {
+        inGame(() =>
+        {
+            DeployedUnit burke = GameController.getDeployedUnits()[0], luyang = GameController.getDeployedUnits()[1];
+            Vertex position = burke.getPosition();
+            burke.setPosition(new Vertex(-5e5, 5e5, 0));
+            try
+            {
+                Assert.Equal(new[] { "Unable to find path" }, logMessages(() => Requests.landOn(burke, luyang)));
+            }
+            finally
+            {
+                burke.setPosition(position);
+            }
+        });
+    }
+
+    // The log messages that the action wrote
+    private static string[] logMessages(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return Regex.Matches(log.ToString(), "Log message : (.*)").Select(m => m.Groups[1].Value.TrimEnd()).ToArray();
     }
 
     private static readonly Lazy<bool> gameInProcess = new Lazy<bool>(() =>

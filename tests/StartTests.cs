@@ -1,3 +1,4 @@
+using System.IO;
 using Xunit;
 
 public class StartTests
@@ -15,5 +16,24 @@ public class StartTests
         Assert.Contains("Unit Sprites/Units/Navy/player at (640, 144)", first);
         Assert.Contains("Canvas/GUI/Statuses/Status/UnitClass : Luyang", output);
         Assert.Contains("Canvas/GUI/Fire/Strike/Strike(Clone)/Left/Text : LEFT : 14", output);
+    }
+
+    [Fact]
+    public void ServerStartsOnOpenSeaWhenTheHeightMapIsMissing()
+    {
+        DirectoryInfo directory = Directory.CreateTempSubdirectory();
+        Directory.CreateDirectory(directory.FullName + "/Assets/Resources");
+        Directory.CreateSymbolicLink(directory.FullName + "/Assets/Resources/Data", Player.sourceDirectory() + "/Assets/Resources/Data");
+        using (Player player = new Player(workingDirectory: directory.FullName))
+        {
+            player.send("click Canvas/Server", "wait 1", "show", "quit");
+            player.end();
+            string output = player.getOutput();
+            Assert.Contains("Height map does not exist", output);
+            Assert.DoesNotContain("Exception", output);
+            // no island hides the USA
+            Assert.Contains("Unit Sprites/Units/Navy/ennemy at (640, 576)", output);
+        }
+        directory.Delete(true);
     }
 }

@@ -71,13 +71,18 @@ public abstract class Decoder  {
 	}
 	
 	private static string decodeLaunch(DeployedUnit unit, string[] array) {
+		if(array.Length < 5) {
+			return "Invalid launch command";
+		}
 		string nonUnique = array[2];
 		int number = 1;
-		int.TryParse (array[1], out number);
+		if(!int.TryParse (array[1], out number)) {
+			number = 1;
+		}
 		
 		Class c = GameController.classFromUniqueName(nonUnique);
-		Loadout loadout = c.getLoadout (array [4]);
-		if(unit.canLaunch(c, number, loadout)) {
+		Loadout loadout = c == null ? null : c.getLoadout (array [4]);
+		if(loadout != null && unit.canLaunch(c, number, loadout)) {
 			return "The "+number + " "+c.getName()+" will be launched ASAP !";
 		} else {
 			return "FAIL";
@@ -85,12 +90,17 @@ public abstract class Decoder  {
 	}
 	
 	private static string decodePrepare(DeployedUnit unit, string[] array) {
+		if(array.Length < 5) {
+			return "Invalid prepare command";
+		}
 		string nonUnique = array[2];
 		int number = 1;
-		int.TryParse (array[1], out number);
+		if(!int.TryParse (array[1], out number)) {
+			number = 1;
+		}
 		Class c = GameController.classFromUniqueName(nonUnique);
-		Loadout loadout = c.getLoadout (array [4]);
-		if(unit.canPrepare(c, number, loadout)) {
+		Loadout loadout = c == null ? null : c.getLoadout (array [4]);
+		if(loadout != null && unit.canPrepare(c, number, loadout)) {
 			unit.prepare(c ,number, loadout);
 			return "The "+number + " "+c.getName()+" will be prepared ASAP !";
 		} else {
@@ -99,6 +109,9 @@ public abstract class Decoder  {
 	}
 	
 	private static string decodeTakeOff(DeployedUnit unit, string[] array) {
+		if(array.Length < 2) {
+			return "Invalid takeoff command";
+		}
 		int ID = 1;
 		int.TryParse (array[1], out ID);
 		
@@ -126,7 +139,10 @@ public abstract class Decoder  {
 			return "Invalid set speed command";
 		}
 		
-		float speed = float.Parse (array [2]);
+		float speed;
+		if(!float.TryParse (array [2], out speed)) {
+			return "The new speed is invalid";
+		}
 		
 		if(speed >= unit.getMinSpeed() && speed <= unit.getMaxSpeed()) {
 			Requests.setTargetSpeed(unit, speed, 0);
@@ -141,7 +157,10 @@ public abstract class Decoder  {
 			return "Invalid set altitude command";
 		}
 		
-		float altitude = float.Parse (array [2]);
+		float altitude;
+		if(!float.TryParse (array [2], out altitude)) {
+			return "The new altitude is invalid";
+		}
 		
 		if(altitude >= unit.getMinAltitude() && altitude <= unit.getMaxAltitude()) {
 			Requests.setAltitude(unit, altitude);

@@ -31,7 +31,7 @@ public class ToolTip : MonoBehaviour {
                 }
                 if (clone.transform.position.y + clone.GetComponent<RectTransform>().sizeDelta.y >= Screen.height)
                 {
-                    clone.transform.position += new Vector3(0, clone.GetComponent<RectTransform>().sizeDelta.y + 10, 0);
+                    clone.transform.position -= new Vector3(0, clone.GetComponent<RectTransform>().sizeDelta.y + 10, 0);
                 }
                 clone.GetComponentInChildren<Text>().text = text;
             } else

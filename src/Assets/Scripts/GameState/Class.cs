@@ -472,7 +472,7 @@ public class Class
     public static JObject jsonFromFile(string jsonPath)
     {
         //Reading the json file
-        StreamReader file = File.OpenText(jsonPath);
+        using StreamReader file = File.OpenText(jsonPath);
         return (JObject)JToken.ReadFrom(new JsonTextReader(file));
     }
 

@@ -162,6 +162,11 @@ public abstract class Requests
         if (NetworkManager.isServer())
         {
             Path path = PathFinding.findPath(unit, target.getPosition());
+            if (path == null)
+            {
+                NetworkManager.addToLog(unit.getID(), "Unable to find path");
+                return;
+            }
             foreach (Tuple<float, float> tuple in unit.getLandingPattern())
             {
                 path.addEndWaypoint(new LandingWaypoint(target, tuple._1, tuple._2));

@@ -242,7 +242,7 @@ public class UnitModules
 
                 if(getFuelAmount(((EngineModule)tuple._1).getFuelType()) > 0){
                     realCounter += 1;
-                    speed += ((EngineModule)tuple._1).getMaxSpeed(param)/realCounter;
+                    speed += (((EngineModule)tuple._1).getMaxSpeed(param) - speed)/realCounter;
                 }
                 
             }
@@ -597,10 +597,10 @@ public class UnitModules
 
     public float getConsumption(FuelType fuelType, GraphParams param){
         float maxSpeed = getMaxSpeed(param);
-        float ratio = param.currentSpeed/maxSpeed;
+        float ratio = maxSpeed > 0 ? param.currentSpeed/maxSpeed : 0;
         float consumption = 0;
         foreach(Tuple<Module, ModuleData> tuple in modules){
-            if(tuple._1 is EngineModule && tuple._2.isOperationnal()){
+            if(tuple._1 is EngineModule && tuple._2.isOperationnal() && ((EngineModule)tuple._1).getFuelType() == fuelType){
                 consumption += ((EngineModule)tuple._1).getFuelConsumption(ratio);
             }
         }
@@ -609,7 +609,7 @@ public class UnitModules
 
     public void consumeFuel(float delta, GraphParams param){
         float maxSpeed = getMaxSpeed(param);
-        float ratio = param.currentSpeed/maxSpeed;
+        float ratio = maxSpeed > 0 ? param.currentSpeed/maxSpeed : 0;
         foreach(Tuple<Module, ModuleData> tuple in modules){
             if(tuple._1 is EngineModule && tuple._2.isOperationnal()){
                 EngineModule engine = (EngineModule)tuple._1;

@@ -793,7 +793,7 @@ public class GameController : MonoBehaviour
             for (float j = 0; j < m; j++)
             {
                 DTerrain terrain = terrains[0];//blue
-                if (heightMap.GetPixelBilinear(i / n, j / m).grayscale >= 0.05f)
+                if (heightMap != null && heightMap.GetPixelBilinear(i / n, j / m).grayscale >= 0.05f)
                 {
                     terrain = terrains[2];//green
                 }

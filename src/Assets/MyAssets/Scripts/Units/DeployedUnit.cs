@@ -930,7 +930,7 @@ public class DeployedUnit : Unit {
 			}
 		}
 
-		if(isGPSGuided)
+		if(isGPSGuided || target == null)
 			return;
 
 		if((position - target.position).norm() < currentSpeed*delta* Constants.TOLERANCE_DISTANCE_FACTOR*2) {
