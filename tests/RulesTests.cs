@@ -79,6 +79,12 @@ public class RulesTests
         Assert.Equal(2, across);
     }
 
+    [Fact]
+    public void AngleBetweenOppositeDirectionsIsHalfATurn()
+    {
+        Assert.Equal(System.Math.PI, System.Math.Abs(new Vector(3, 3, 0).angle(new Vector(-3, -3, 0))), 5);
+    }
+
     private static GameVertex center(TerrainTriangle t)
     {
         return new GameVertex((t[0].x() + t[1].x() + t[2].x()) / 3, (t[0].y() + t[1].y() + t[2].y()) / 3);

@@ -22,6 +22,7 @@ public abstract class GameMesh
     {
         if (this.isAddedToGame)
         {
+            UnityEngine.Object.Destroy(this.filter.sharedMesh);
             UnityEngine.Object.Destroy(this.gameObject);
             this.isAddedToGame = false;
         }

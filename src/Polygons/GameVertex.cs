@@ -109,7 +109,7 @@ public class GameVertex
         }
 
         // Return true if the fields match:
-        return p.vec == this.vec;
+        return p.vec == this.vec && p.pt.X == this.pt.X && p.pt.Y == this.pt.Y;
     }
 
     public override int GetHashCode()

@@ -208,6 +208,6 @@ public class Segment
 
     public static float angle(Vector2 a, Vector2 b)
     {
-        return Mathf.Acos(Segment.dot(a.normalized, b.normalized));
+        return Mathf.Acos(Mathf.Clamp(Segment.dot(a.normalized, b.normalized), -1f, 1f));
     }
 }

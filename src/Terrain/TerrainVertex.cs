@@ -30,7 +30,7 @@ public class TerrainVertex : GameVertex
         }
 
         // Return true if the fields match:
-        return (p.vec - this.vec).magnitude < 1f;
+        return (p.vec - this.vec).magnitude < 1f && p.GetHashCode() == this.GetHashCode();
     }
 
     public override int GetHashCode()

@@ -60,6 +60,10 @@ public class Vector
         {
             dot = 1;
         }
+        else if (dot < -1)
+        {
+            dot = -1;
+        }
 
         return Mathf.Acos(dot) * Mathf.Sign(thisVec.x() * otherVec.y() - thisVec.y() * otherVec.x());
     }

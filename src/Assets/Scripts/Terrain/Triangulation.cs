@@ -31,7 +31,7 @@ public abstract class Triangulation
         }
         outIndices = new List<int>();
         List<GameVertex> fromSet = betterVertices.toList();
-        outVertices = fromSet.ConvertAll(x => (Vector3)x.getVector());
+        outVertices = fromSet.ConvertAll(x => x.getVector(z));
         foreach (Triangle t in triangles)
         {
             outIndices.Add(fromSet.IndexOf(t[0])); //A

@@ -82,9 +82,10 @@ public class Path
                 }
             }
 
+            var closest = toRetain._1;
             foreach (var vert in pointSet)
             {
-                if (vert._1.distance(toRetain._1) < Constants.DISTANCE_REMOVE_DUPLICATE_VERTEX)
+                if (vert._1.distance(closest) < Constants.DISTANCE_REMOVE_DUPLICATE_VERTEX)
                 {
                     destroyList.add(vert);
                     if (toRetain._2 < vert._2) toRetain = vert;

@@ -149,6 +149,7 @@ public abstract class PathFinding
                 if (seg == null)
                 {
                     previous.vertexShared(u, out toAdd);
+                    sharedEdges.Add(new Segment(toAdd, toAdd));
                 }
                 else
                 {
@@ -195,7 +196,7 @@ public abstract class PathFinding
         for (int i = 1; i < oldList.Count - 1; i++)
         {
             isRemoved.Add(false);
-            toSimplify.Add(new Tuple<int, double>(i, Math.Acos(Segment.dot((oldList[i - 1] - oldList[i]).getValue().normalized, (oldList[i + 1] - oldList[i]).getValue().normalized))));
+            toSimplify.Add(new Tuple<int, double>(i, Math.Acos(Math.Clamp(Segment.dot((oldList[i - 1] - oldList[i]).getValue().normalized, (oldList[i + 1] - oldList[i]).getValue().normalized), -1f, 1f))));
         }
 
         isRemoved.Add(false);
@@ -209,7 +210,6 @@ public abstract class PathFinding
             for (int i = 0; i < toSimplify.Count; i++)
             {
                 int index = toSimplify[i]._1;
-                toSimplify.RemoveAt(i);
 
                 if (index > 0 && index < oldList.Count - 1)
                 {
@@ -245,6 +245,7 @@ public abstract class PathFinding
                     if (shouldRemove)
                     {
                         isRemoved[index] = true;
+                        toSimplify.RemoveAt(i);
                         end = false;
                         break;
                     }
