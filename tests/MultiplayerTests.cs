@@ -19,6 +19,9 @@ public class MultiplayerTests
                 server.send("click Canvas/Server");
                 Assert.True(playUntil(server, "Connected to master server"));
                 Assert.True(masterServer.waitFor("Game server at"));
+                // the server's game has started (its map built) before the client asks to join
+                server.send("wait 1", "show");
+                Assert.True(server.waitFor("== end of screen"));
                 Assert.True(playUntil(client, "Connected to master server", 1, server));
                 client.send("click Canvas/Client");
                 Assert.True(playUntil(client, "Game server available at", 1, server));
