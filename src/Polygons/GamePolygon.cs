@@ -27,8 +27,7 @@ public abstract class GamePolygon : GameMesh
 
         if (this.isAddedToGame)
         {
-            UnityEngine.Object.Destroy(this.filter.sharedMesh);
-            UnityEngine.Object.Destroy(this.gameObject);
+            this.removeFromGame();
             this.addToGame();
         }
     }
