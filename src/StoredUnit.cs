@@ -92,7 +92,7 @@ public class StoredUnit: Unit
         
         // add it only to the deployed list in the game controller
         GameController.addDeployedUnit(result);
-        GameController.removedStoredUnit(this);
+        GameController.removeStoredUnit(this);
         
         // set the same loadout as the parent
         result.setCurrentLoadout(getCurrentLoadout());

@@ -41,7 +41,7 @@ public abstract class Decoder  {
 			return "Fire what Sir ?";
 		} else {
 			string className = array[1];
-			string nonUnique = "";
+			string uniqueName = "";
 			int number = 1;
 			
 			if(int.TryParse(className, out number)) {
@@ -49,13 +49,13 @@ public abstract class Decoder  {
 					return "Can you specify what we have to fire Admiral ?";
 				}
 				
-				nonUnique = array[2];
+				uniqueName = array[2];
 			} else {
 				number = 1;
-				nonUnique = array[1];
+				uniqueName = array[1];
 			}
 			
-			Class c = GameController.classFromUniqueName(nonUnique);
+			Class c = GameController.classFromUniqueName(uniqueName);
 			
 			if(c == null) {
 				return "The name of the missile could not be found";
@@ -74,13 +74,13 @@ public abstract class Decoder  {
 		if(array.Length < 5) {
 			return "Invalid launch command";
 		}
-		string nonUnique = array[2];
+		string uniqueName = array[2];
 		int number = 1;
 		if(!int.TryParse (array[1], out number)) {
 			number = 1;
 		}
 		
-		Class c = GameController.classFromUniqueName(nonUnique);
+		Class c = GameController.classFromUniqueName(uniqueName);
 		Loadout loadout = c == null ? null : c.getLoadout (array [4]);
 		if(loadout != null && unit.canLaunch(c, number, loadout)) {
 			return "The "+number + " "+c.getName()+" will be launched ASAP !";
@@ -93,12 +93,12 @@ public abstract class Decoder  {
 		if(array.Length < 5) {
 			return "Invalid prepare command";
 		}
-		string nonUnique = array[2];
+		string uniqueName = array[2];
 		int number = 1;
 		if(!int.TryParse (array[1], out number)) {
 			number = 1;
 		}
-		Class c = GameController.classFromUniqueName(nonUnique);
+		Class c = GameController.classFromUniqueName(uniqueName);
 		Loadout loadout = c == null ? null : c.getLoadout (array [4]);
 		if(loadout != null && unit.canPrepare(c, number, loadout)) {
 			unit.prepare(c ,number, loadout);

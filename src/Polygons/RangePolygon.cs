@@ -23,8 +23,8 @@ public class RangePolygon : GamePolygon
 
         for(int i = 0; i < Constants.SAMPLE_MISSILE_RANGE_DISPLAY; i++)
         {
-            float f = i * Mathf.PI * 2 / Constants.SAMPLE_MISSILE_RANGE_DISPLAY;
-            contourBuilder.addVertex(new GameVertex(origin.x() + Mathf.Cos(f) * range, origin.y() + Mathf.Sin(f) * range));
+            float angle = i * Mathf.PI * 2 / Constants.SAMPLE_MISSILE_RANGE_DISPLAY;
+            contourBuilder.addVertex(new GameVertex(origin.x() + Mathf.Cos(angle) * range, origin.y() + Mathf.Sin(angle) * range));
         }
  
         return new SlicedPolygon(contourBuilder.build());

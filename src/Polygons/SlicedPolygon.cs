@@ -190,10 +190,10 @@ public class SlicedPolygon
 
     public Boolean isSelfIntersecting()
     {
-        List<Segment> segments1 = getSegments();
-        foreach (Segment s1 in segments1)
+        List<Segment> allSegments = getSegments();
+        foreach (Segment s1 in allSegments)
         {
-            foreach (Segment s2 in segments1)
+            foreach (Segment s2 in allSegments)
             {
                 if (s1 != s2 && s1.intersect(s2) && s1.vertexShared(s2) == null)
                 {

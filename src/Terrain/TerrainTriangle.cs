@@ -83,10 +83,10 @@ public class TerrainTriangle : Triangle
 
     private void addNeighborgs(TerrainSegment segment)
     {
-        TerrainTriangle t12 = segment.getOther(this);
-        if (t12 != null)
+        TerrainTriangle neighbor = segment.getOther(this);
+        if (neighbor != null)
         {
-            neighborgs.Add(t12);
+            neighborgs.Add(neighbor);
         }
     }
 

@@ -74,8 +74,8 @@ public abstract class LaunchManagement {
         if (selectedUnit.getClass().getClassType() == ClassType.Helicopter) {
             panelsAndButtons[4]._2.SetActive(true);
 
-            GameObject template2 = allTemplates.transform.Find("Land").gameObject;
-            GameObject gameObjectModule = GameObject.Instantiate(template2, panelsAndButtons[4]._1.transform);
+            GameObject landTemplate = allTemplates.transform.Find("Land").gameObject;
+            GameObject gameObjectModule = GameObject.Instantiate(landTemplate, panelsAndButtons[4]._1.transform);
             gameObjectModule.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 0); //Preserve aspect ratio
             gameObjectModule.transform.localPosition = new Vector3(0, 0);
         }

@@ -62,28 +62,28 @@ public class Class
             JObject jo = ((JObject)moduleJson);
             string name = (string)jo["name"];
             float angle = 0;
-            JToken z;
-            if (jo.TryGetValue("angle", out z))
+            JToken temp;
+            if (jo.TryGetValue("angle", out temp))
             {
                 angle = Mathf.PI / 180 * (float)jo["angle"];
             }
             float x = 0;
             float y = 0;
             float height = 0;
-            if (jo.TryGetValue("x", out z))
+            if (jo.TryGetValue("x", out temp))
             {
                 x = (float)jo["x"];
             }
-            if (jo.TryGetValue("y", out z))
+            if (jo.TryGetValue("y", out temp))
             {
                 y = (float)jo["y"];
             }
-            if (jo.TryGetValue("z", out z))
+            if (jo.TryGetValue("z", out temp))
             {
                 height = (float)jo["z"];
             }
             int twin = -1;
-            if (jo.TryGetValue("twin", out z))
+            if (jo.TryGetValue("twin", out temp))
             {
                 twin = (int)jo["twin"];
             }
@@ -125,9 +125,8 @@ public class Class
             }
         }
 
-        JToken z1;
         modulesUI = new List<ModuleUI>();
-        if (json.TryGetValue("modulesGrid", out z1))
+        if (json.TryGetValue("modulesGrid", out j))
         {
 
             foreach (JToken moduleUIJson in json["modulesGrid"])
@@ -145,8 +144,7 @@ public class Class
                 }
                 List<string> monitored = new List<string>();
                 foreach (JToken uniqueName in uiJO["monitoredModules"]) {
-                    string uniqueNameS = (string)uniqueName;
-                    monitored.Add(uniqueNameS);
+                    monitored.Add((string)uniqueName);
                 }
                 modulesUI.Add(new ModuleUI((string)uiJO["name"], header, description, (int)uiJO["x"], -(int)uiJO["y"], (int)uiJO["width"], (int)uiJO["height"], (int)uiJO["tab"], monitored));
             }
@@ -154,8 +152,7 @@ public class Class
 
         loadouts = new List<Loadout>();
         loadouts.Add(Loadout.empty());
-        JToken z2;
-        if (json.TryGetValue("loadouts", out z2))
+        if (json.TryGetValue("loadouts", out j))
         {
             foreach (JToken moduleJson in json["loadouts"])
             {
@@ -169,9 +166,8 @@ public class Class
                 loadouts.Add(load);
             }
         }
-        JToken z3;
         silhouetteScale = 1;
-        if (json.TryGetValue("silhouetteScale", out z3))
+        if (json.TryGetValue("silhouetteScale", out j))
         {
             silhouetteScale = (float)json["silhouetteScale"];
         }

@@ -216,15 +216,15 @@ public abstract class NetworkManager
         }
     }
 
-    private static void decode(Buffer buffer, int temp)
+    private static void decode(Buffer buffer, int dataSize)
     {
 
         byte error;
 
         PacketCode packet = (PacketCode)buffer.readInt();
-        if (Buffer.getSize(packet) != temp && Buffer.getSize(packet) != 32768)
+        if (Buffer.getSize(packet) != dataSize && Buffer.getSize(packet) != 32768)
         {
-            Debug.LogError("Code : " + (int)packet + " Expected size : " + Buffer.getSize(packet) + " ; Real size : " + temp);
+            Debug.LogError("Code : " + (int)packet + " Expected size : " + Buffer.getSize(packet) + " ; Real size : " + dataSize);
         }
         switch (packet)
         {
@@ -707,10 +707,10 @@ public abstract class NetworkManager
 
         byte error;
 
-        Buffer bufZ = new Buffer(PacketCode.tellServer);
-        bufZ.writeString(ip);
-        bufZ.writeInt(port);
-        NetworkTransport.Send(hostID, masterServerID, selfChannelID, bufZ.getArray(), bufZ.getLength(), out error);
+        Buffer buffer = new Buffer(PacketCode.tellServer);
+        buffer.writeString(ip);
+        buffer.writeInt(port);
+        NetworkTransport.Send(hostID, masterServerID, selfChannelID, buffer.getArray(), buffer.getLength(), out error);
 
         serverID = NetworkTransport.Connect(hostID, ip, port, 0, out error);
         connectingToServer = true;

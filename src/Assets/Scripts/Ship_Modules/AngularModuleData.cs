@@ -29,12 +29,12 @@ public abstract class AngularModuleData : ModuleData
             return "not in horizon";
         if (tarPos.z() - pos.z() > angularTemplate.getMaxHeight())
             return "height too high";
-        Vector A = tarPos-pos;
-        Vector M = new Vector(1, 0, 0);
-        float angleTowardsTarget = M.angle(A);
-        if (A.norm() > 1 && !isAngleOk(angleTowardsTarget, parentUnit, angularTemplate))
-            return "horizontal angle not gud "+A.norm()+" ; "+isAngleOkMessage(angleTowardsTarget, parentUnit, angularTemplate);
-        float verticalOriginAngle = Mathf.Acos(A.normalized().z());
+        Vector toTarget = tarPos-pos;
+        Vector xAxis = new Vector(1, 0, 0);
+        float angleTowardsTarget = xAxis.angle(toTarget);
+        if (toTarget.norm() > 1 && !isAngleOk(angleTowardsTarget, parentUnit, angularTemplate))
+            return "horizontal angle not gud "+toTarget.norm()+" ; "+isAngleOkMessage(angleTowardsTarget, parentUnit, angularTemplate);
+        float verticalOriginAngle = Mathf.Acos(toTarget.normalized().z());
         if (angularTemplate.getMinVerticalAngle() < verticalOriginAngle
              || verticalOriginAngle < angularTemplate.getMaxVerticalAngle())
             return "vertical angle not gud";

@@ -14,15 +14,13 @@ public class GuidanceModule : Module {
 	{
 		technique = (MissileTechnique)(((int)json["missileTechnique"])-1);
 		listCanHit = new List<ClassType>();
-		int temp;
 		foreach(JToken j in json["canHit"])
 		{
-			temp = (int)j;
-			listCanHit.Add((ClassType)(temp-1));
+			listCanHit.Add((ClassType)((int)j-1));
 		}
 		failProbability = (float)json["failProbability"];
-        JToken temp2;
-        if (json.TryGetValue("distanceRadarOn", out temp2)) // for retro-compatibility
+        JToken temp;
+        if (json.TryGetValue("distanceRadarOn", out temp)) // for retro-compatibility
         {
             distanceRadarOn = (float)json["distanceRadarOn"];
         }
@@ -30,7 +28,7 @@ public class GuidanceModule : Module {
         {
             distanceRadarOn = float.MaxValue;
         }
-        if (json.TryGetValue("needsMissileControl", out temp2)) // for retro-compatibility
+        if (json.TryGetValue("needsMissileControl", out temp)) // for retro-compatibility
         {
             needsMissileControl = (bool)json["needsMissileControl"];
         }
@@ -38,7 +36,7 @@ public class GuidanceModule : Module {
         {
             needsMissileControl = false;
         }
-        if (json.TryGetValue("needsTargetIlluminated", out temp2)) // for retro-compatibility
+        if (json.TryGetValue("needsTargetIlluminated", out temp)) // for retro-compatibility
         {
             needsTargetIlluminated = (bool)json["needsTargetIlluminated"];
         }
@@ -46,7 +44,7 @@ public class GuidanceModule : Module {
         {
             needsTargetIlluminated = false;
         }
-        if (json.TryGetValue("hasGPSGuidance", out temp2)) // for retro-compatibility
+        if (json.TryGetValue("hasGPSGuidance", out temp)) // for retro-compatibility
         {
             GPSGuidance = (bool)json["hasGPSGuidance"];
         }

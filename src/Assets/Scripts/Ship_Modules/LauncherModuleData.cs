@@ -12,20 +12,20 @@ public class LauncherModuleData : ContainerModuleData {
 
 
 	public List<Tuple<Class, int>> getReadyToLaunch() {
-		Dictionary<Class, int> tempo = new Dictionary<Class, int>();
-		foreach (StoredUnit store in storedUnits)
+		Dictionary<Class, int> countPerClass = new Dictionary<Class, int>();
+		foreach (StoredUnit stored in storedUnits)
 		{
-			if (tempo.ContainsKey(store.getClass()))
+			if (countPerClass.ContainsKey(stored.getClass()))
 			{
-				tempo[store.getClass()] = tempo[store.getClass()] + 1;
+				countPerClass[stored.getClass()] = countPerClass[stored.getClass()] + 1;
 			}
 			else
 			{
-				tempo[store.getClass()] = 1;
+				countPerClass[stored.getClass()] = 1;
 			}
 		}
 		List<Tuple<Class, int>> ret = new List<Tuple<Class, int>>();
-		foreach(KeyValuePair<Class, int> keyPair in tempo) {
+		foreach(KeyValuePair<Class, int> keyPair in countPerClass) {
 			ret.Add(new Tuple<Class, int>(keyPair.Key, keyPair.Value));
 		}
 		return ret;
@@ -94,10 +94,10 @@ public class LauncherModuleData : ContainerModuleData {
 
     public List<StoredUnit> getUnitsReady() {
         List<StoredUnit> ret = new List<StoredUnit>();
-        foreach(StoredUnit store in storedUnits)
+        foreach(StoredUnit stored in storedUnits)
         {
-            if (store.getClass().getClassType() != ClassType.Missile && store.getLoadingState() == LoadingState.InMagazine) {
-                ret.Add(store);
+            if (stored.getClass().getClassType() != ClassType.Missile && stored.getLoadingState() == LoadingState.InMagazine) {
+                ret.Add(stored);
             }
         }
         return ret;
@@ -106,11 +106,11 @@ public class LauncherModuleData : ContainerModuleData {
     public override List<StoredUnit> getUnitsOnDeck()
     {
         List<StoredUnit> ret = new List<StoredUnit>();
-        foreach (StoredUnit store in storedUnits)
+        foreach (StoredUnit stored in storedUnits)
         {
-            if (store.getClass().getClassType() != ClassType.Missile && store.getLoadingState() != LoadingState.InMagazine)
+            if (stored.getClass().getClassType() != ClassType.Missile && stored.getLoadingState() != LoadingState.InMagazine)
             {
-                ret.Add(store);
+                ret.Add(stored);
             }
         }
         return ret;
@@ -121,9 +121,9 @@ public class LauncherModuleData : ContainerModuleData {
     }
     public bool isFiring(Class unitClass)
     {
-        foreach (StoredUnit store in storedUnits)
+        foreach (StoredUnit stored in storedUnits)
         {
-            if (store.getClass() == unitClass && store.getLoadingState() == LoadingState.BeingFired)
+            if (stored.getClass() == unitClass && stored.getLoadingState() == LoadingState.BeingFired)
             {
                 return true;
             }

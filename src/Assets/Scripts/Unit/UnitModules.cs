@@ -622,13 +622,13 @@ public class UnitModules
         foreach(Tuple<Module, ModuleData> tuple in modules){
             if(tuple._1 is FuelTankModule && tuple._2.isOperationnal()){
                 if(((FuelTankModule)tuple._1).getFuelType() == fuelType){
-                    float fuelTank = ((FuelTankModuleData)tuple._2).getFuelLeft();
-                    if(fuelTank < amount){
-                        amount-=fuelTank;
+                    float fuelInTank = ((FuelTankModuleData)tuple._2).getFuelLeft();
+                    if(fuelInTank < amount){
+                        amount-=fuelInTank;
                         ((FuelTankModuleData)tuple._2).setFuelLeft(0);
                     }
                     else {
-                        ((FuelTankModuleData)tuple._2).setFuelLeft(fuelTank-amount);
+                        ((FuelTankModuleData)tuple._2).setFuelLeft(fuelInTank-amount);
                         break;
                     }
                 }

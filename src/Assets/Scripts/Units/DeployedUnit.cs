@@ -341,11 +341,11 @@ public class DeployedUnit : Unit {
 
 		Relation relation = getOwner ().getRelation (GameController.getPlayerCountry ());
 		Vertex newPosition = position;
-		bool showHurtState = false;
+		bool differentRelations = false;
 
 		gameObject.transform.position = Converter.metersToGameCoo(position).getVector(-10f);
 		unitSpriteRenderer.transform.position = Converter.metersToGameCoo(newPosition).getVector(-10f);
-		unitSpriteRenderer.sprite = unitClass.getSprite (visibility[GameController.getPlayerCountry()], relation, false, showHurtState);
+		unitSpriteRenderer.sprite = unitClass.getSprite (visibility[GameController.getPlayerCountry()], relation, false, differentRelations);
 	}
 
 
@@ -418,7 +418,7 @@ public class DeployedUnit : Unit {
 
 		bool currentAngleIsBroken = false;
 		Vector3 origin = new Vector3 (Converter.metersToGameCoo(position.x()), Converter.metersToGameCoo(position.y()), position.z());
-		float zero = Converter.metersToGameCoo(template.getMinRange());
+		float minDistance = Converter.metersToGameCoo(template.getMinRange());
 		float max = Converter.metersToGameCoo(Mathf.Min(template.getMaxRange(), Mathf.Sqrt(2 * Constants.EARTH_RADIUS * (((position.z() * 200f) + 1e6f + data.getPosition().z()) + 1))));
 
 		int mask = 1 << 2;
@@ -429,7 +429,7 @@ public class DeployedUnit : Unit {
 
 
 			if (minBuilder != null) {
-				minBuilder.addVertex (new GameVertex (origin.x + zero * currentVector.x, origin.y + zero * currentVector.y));
+				minBuilder.addVertex (new GameVertex (origin.x + minDistance * currentVector.x, origin.y + minDistance * currentVector.y));
 			}
 
 			if (!data.isAngleOk (currentAngle)) {
@@ -464,7 +464,7 @@ public class DeployedUnit : Unit {
 			sp = sp.difference (new SlicedPolygon (contmin));
 		}
 
-		return new RadarPolygon (sp, template.getName(), zero, max, origin, template.getDisplayColor());
+		return new RadarPolygon (sp, template.getName(), minDistance, max, origin, template.getDisplayColor());
 	}
 
 	public void updateShowMissileRange() {

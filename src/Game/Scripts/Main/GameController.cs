@@ -231,15 +231,13 @@ public class GameController : MonoBehaviour
         //update sprite selection rectangle
         if (isSelecting)
         {
-            Vector3 v = new Vector3();
-            minSelection = v;
-            Vector3 v2 = new Vector3();
-            maxSelection = v2;
-            Vector3 cornerSelection2 = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            minSelection.x = Mathf.Min(cornerSelection.x, cornerSelection2.x);
-            minSelection.y = Mathf.Min(cornerSelection.y, cornerSelection2.y);
-            maxSelection.x = Mathf.Max(cornerSelection.x, cornerSelection2.x);
-            maxSelection.y = Mathf.Max(cornerSelection.y, cornerSelection2.y);
+            minSelection = new Vector3();
+            maxSelection = new Vector3();
+            Vector3 currentCorner = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            minSelection.x = Mathf.Min(cornerSelection.x, currentCorner.x);
+            minSelection.y = Mathf.Min(cornerSelection.y, currentCorner.y);
+            maxSelection.x = Mathf.Max(cornerSelection.x, currentCorner.x);
+            maxSelection.y = Mathf.Max(cornerSelection.y, currentCorner.y);
 
             selectionRectangle.GetComponent<RectTransform>().position = minSelection;
             selectionRectangle.GetComponent<RectTransform>().sizeDelta = new Vector2(maxSelection.x - minSelection.x, maxSelection.y - minSelection.y);
@@ -251,12 +249,12 @@ public class GameController : MonoBehaviour
             if (Input.GetKey(KeyCode.LeftControl))
             {
                 Vector2 v = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                GameVertex v2 = new GameVertex(v);
+                GameVertex clickedPoint = new GameVertex(v);
                 foreach (DeployedUnit d in selectedUnits)
                 {
                     if (d.canBeCommanded())
                     {
-                        Requests.setPositionTarget(d, Converter.gameCooToMeters(v2, 0));
+                        Requests.setPositionTarget(d, Converter.gameCooToMeters(clickedPoint, 0));
                     }
                 }
             }
@@ -267,12 +265,12 @@ public class GameController : MonoBehaviour
                 if (!(Physics.Raycast(ray, out hit, float.MaxValue, (int)Mathf.Pow(2, 10)))) //if we didnt click on an unit
                 {
                     Vector2 v = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-                    GameVertex v2 = new GameVertex(v);
+                    GameVertex clickedPoint = new GameVertex(v);
                     foreach (DeployedUnit d in selectedUnits)
                     {
                         if (d.canBeCommanded())
                         {
-                            Requests.moveUnit(d, Converter.gameCooToMeters(v2, 0), Input.GetKey(KeyCode.LeftShift));
+                            Requests.moveUnit(d, Converter.gameCooToMeters(clickedPoint, 0), Input.GetKey(KeyCode.LeftShift));
                         }
                     }
                 }
@@ -288,17 +286,17 @@ public class GameController : MonoBehaviour
         //zoom
         if (Input.GetAxis("Zoom") != 0)
         {
-            float scale1 = 1 - Input.GetAxis("Zoom") * Constants.ZOOM_SPEED;
-            camera.orthographicSize *= scale1;
+            float zoomFactor = 1 - Input.GetAxis("Zoom") * Constants.ZOOM_SPEED;
+            camera.orthographicSize *= zoomFactor;
             camera.transform.position -= Camera.main.ScreenToWorldPoint(Input.mousePosition) - oldMousePosition;
-            DeployedUnit.staticScale(scale1);
+            DeployedUnit.staticScale(zoomFactor);
             //scale every object by this amount
             foreach (DeployedUnit d in units)
             {
-                d.scaleSprite(scale1);
+                d.scaleSprite(zoomFactor);
             }
             //scale next grid units
-            currentScale *= scale1;
+            currentScale *= zoomFactor;
         }
         camera.transform.position += new Vector3(Input.GetAxis("Horizontal"), Input.GetAxis("Vertical")) * Constants.CAMERA_SPEED;
         oldMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
@@ -567,12 +565,9 @@ public class GameController : MonoBehaviour
 
     private void createCountries()
     {
-        Country USA = new Country("USA");
-        countries.Add(USA);
-        Country China = new Country("China");
-        countries.Add(China);
-        Country Japan = new Country("Japan");
-        countries.Add(Japan);
+        countries.Add(new Country("USA"));
+        countries.Add(new Country("China"));
+        countries.Add(new Country("Japan"));
     }
 
     public List<MapPolygon> parseMap()
@@ -609,9 +604,9 @@ public class GameController : MonoBehaviour
                             continue;
                         }
                     }
-                    string[] cutted2 = cutted[w].Split(cutComa);
-                    currentX += float.Parse(cutted2[0]);
-                    currentY += -float.Parse(cutted2[1]);
+                    string[] coordinates = cutted[w].Split(cutComa);
+                    currentX += float.Parse(coordinates[0]);
+                    currentY += -float.Parse(coordinates[1]);
 
                     builder.addVertex(Converter.metersToGameCoo(new Vertex(currentX * 1000, currentY * 1000)));
                 }
@@ -650,13 +645,13 @@ public class GameController : MonoBehaviour
                 }
             }
             string style = (group.ChildNodes[c].Attributes["style"]).InnerText;
-            string[] cutted3 = style.Split(cutColon);
+            string[] styleEntries = style.Split(cutColon);
             MapPolygon polygon = null;
-            for (int w = 0; w < cutted3.Length; w++)
+            for (int w = 0; w < styleEntries.Length; w++)
             {
-                if (cutted3[w].StartsWith("fill:"))
+                if (styleEntries[w].StartsWith("fill:"))
                 {
-                    string s = cutted3[w].Remove(0, "fill:".Length);
+                    string s = styleEntries[w].Remove(0, "fill:".Length);
                     for (int z = 0; z < terrains.Count; z++)
                     {
                         if (terrains[z].getColor() == s)
@@ -875,24 +870,24 @@ public class GameController : MonoBehaviour
         {
             return null;
         }
-        int tmp;
+        int spriteSet;
         if (!isStacked)
         {
-            tmp = num;
+            spriteSet = num;
         }
         else
         {
-            tmp = 0;
+            spriteSet = 0;
             if (differentRelations)
             {
-                return sprites[tmp][Relation.Multiple];
+                return sprites[spriteSet][Relation.Multiple];
             }
         }
         if (visibility == Visibility.Unknown)
         {
-            return sprites[tmp][Relation.Unknown];
+            return sprites[spriteSet][Relation.Unknown];
         }
-        return sprites[tmp][relation];
+        return sprites[spriteSet][relation];
     }
     public static Sprite getSelection(int num, Visibility visibility, Relation relation)
     {
@@ -1086,7 +1081,7 @@ public class GameController : MonoBehaviour
     {
         storedUnits.Add(stored);
     }
-    public static void removedStoredUnit(StoredUnit stored)
+    public static void removeStoredUnit(StoredUnit stored)
     {
         storedUnits.Remove(stored);
     }
@@ -1193,8 +1188,7 @@ public class GameController : MonoBehaviour
         {
             return deployed;
         }
-        StoredUnit stored = storedFromID(unitID);
-        return stored;
+        return storedFromID(unitID);
     }
 
     public static ModuleData moduleDataFromID(int moduleDataID)

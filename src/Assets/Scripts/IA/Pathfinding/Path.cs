@@ -52,17 +52,17 @@ public class Path
 
     private List<Tuple<GameVertex, float>> getIntermediaryPoints(Segment seg, DeployedUnit unit)
     {
-        var so = unit.getClass().getPathConstraints();
+        var constraints = unit.getClass().getPathConstraints();
         Set<Tuple<GameVertex, float>> pointSet = new Set<Tuple<GameVertex, float>>();
         Set<GameVertex> intersections;
         foreach (var polygon in GameController.getMap())
         {
-            if (so.canGoThrough(polygon.getTerrain()))
+            if (constraints.canGoThrough(polygon.getTerrain()))
             {
                 intersections = polygon.getSlicedPolygon().getIntersectionPoints(seg);
                 foreach (GameVertex v in intersections)
                 {
-                    pointSet.add(new Tuple<GameVertex, float>(v, so.isSurface() ? Mathf.Max(polygon.getTerrain().getAltitude(), 0) : polygon.getTerrain().getAltitude()));
+                    pointSet.add(new Tuple<GameVertex, float>(v, constraints.isSurface() ? Mathf.Max(polygon.getTerrain().getAltitude(), 0) : polygon.getTerrain().getAltitude()));
                 }
             }
         }

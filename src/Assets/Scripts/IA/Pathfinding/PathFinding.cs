@@ -267,13 +267,12 @@ public abstract class PathFinding
 
     private static List<GameVertex> removeZigZags(PathConstraints constraints, List<GameVertex> list)
     {
-        List<GameVertex> newList = list;
-        if (newList.Count < 3) return newList;
+        if (list.Count < 3) return list;
 
         int index = 1;
         do
         {
-            Segment check = new Segment(newList[index - 1], newList[index + 1]);
+            Segment check = new Segment(list[index - 1], list[index + 1]);
             bool blocked = false;
             foreach (var polygon in GameController.getMap())
             {
@@ -287,14 +286,14 @@ public abstract class PathFinding
 
             if (!blocked)
             {
-                newList.RemoveAt(index);
+                list.RemoveAt(index);
             }
             else
             {
                 index++;
             }
-        } while (index < newList.Count - 1);
+        } while (index < list.Count - 1);
 
-        return newList;
+        return list;
     }
 }
