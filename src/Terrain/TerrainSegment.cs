@@ -29,13 +29,13 @@ public class TerrainSegment : Segment
 
     public TerrainTriangle getOther(TerrainTriangle terrainTriangle)
     {
-        if ((object)this.t1 == (object)terrainTriangle)
+        if (this.t1 == terrainTriangle)
         {
             return this.t2;
         }
         
 
-        if ((object)this.t2 == (object)terrainTriangle)
+        if (this.t2 == terrainTriangle)
         {
             return this.t1;
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class Buffer
 {
-	private const int MAX_LENGTH = 32768;
+	public const int MAX_LENGTH = 32768;
 
 	private int index; // current index
 
@@ -14,7 +14,7 @@ public class Buffer
 	{
 		this.array = new byte[bufferSize];
 		index = 0;
-		writeInt((int)code);;
+		writeInt((int)code);
 	}
 
 	public Buffer (PacketCode code) : this(code, getSize(code))
@@ -176,9 +176,9 @@ public class Buffer
 
 	public void writeVertex (Vertex vertex)
 	{
-		writeFloat((float)vertex.x());
-		writeFloat((float)vertex.y());
-		writeFloat((float)vertex.z());
+		writeFloat(vertex.x());
+		writeFloat(vertex.y());
+		writeFloat(vertex.z());
 	}
 
 	public void writeVector (Vector vector)

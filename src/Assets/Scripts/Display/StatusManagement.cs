@@ -52,7 +52,7 @@ public abstract class StatusManagement
                 module.SetActive(true);
                 Vector pos = pair._2.getPosition() * selectedUnit.getClass().getSilhouetteScale() * template.transform.FindChild("ModulesStatus").GetComponent<RectTransform>().rect.width;
                 module.GetComponent<Image>().sprite = pair._1.getSprite();
-                module.transform.localPosition = new Vector3((float) pos.x(), (float) pos.z(), 0);
+                module.transform.localPosition = new Vector3(pos.x(), pos.z(), 0);
                 module.GetComponent<ModuleBehavior>().module = pair;
             }
         }

@@ -73,7 +73,7 @@ public abstract class NetworkManager
     {
         if (connectedToServer && GameController.getDeployedUnits() == null) return; // the game scene starts before the server's packets
         int outHostID; int connectionID; int channelID;
-        int bufferSize = 32768;
+        int bufferSize = Buffer.MAX_LENGTH;
         byte[] recBuffer = new byte[bufferSize];
         int dataSize;
         byte error;
@@ -89,7 +89,7 @@ public abstract class NetworkManager
             default:
                 Debug.LogError("Network error : " + error);
                 break;
-        };
+        }
 
         switch (recNetworkEvent)
         {
@@ -191,8 +191,7 @@ public abstract class NetworkManager
 
             // DATA EVENT
             case NetworkEventType.DataEvent:
-                Buffer getBuffer = new Buffer(recBuffer);
-                decode(getBuffer, dataSize);
+                decode(new Buffer(recBuffer), dataSize);
                 break;
 
             // DISCONNECTION EVENT
@@ -222,7 +221,7 @@ public abstract class NetworkManager
         byte error;
 
         PacketCode packet = (PacketCode)buffer.readInt();
-        if (Buffer.getSize(packet) != dataSize && Buffer.getSize(packet) != 32768)
+        if (Buffer.getSize(packet) != dataSize && Buffer.getSize(packet) != Buffer.MAX_LENGTH)
         {
             Debug.LogError("Code : " + (int)packet + " Expected size : " + Buffer.getSize(packet) + " ; Real size : " + dataSize);
         }

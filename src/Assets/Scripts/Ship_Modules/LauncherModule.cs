@@ -10,11 +10,9 @@ public class LauncherModule : ContainerModule {
 	{
 		temporaryCanLaunch = new List<string>();
 		launchable = new List<Class>();
-		string temp;
 		foreach(JToken j in json["canLaunch"])
 		{
-			temp = (string)j;
-			temporaryCanLaunch.Add(temp);
+			temporaryCanLaunch.Add((string)j);
 		}
 		launchWaitingTime = (float)json["launchWaitingTime"];
 		technique = (LaunchingTechnique)(int)json["launchingTechnique"];

@@ -78,7 +78,7 @@ public class MissileControlModuleData : AngularModuleData
 
 		if (NetworkManager.isServer())
 		{
-			if (val == true)
+			if (val)
 			{
 				removeAllControlled();
 			}

@@ -22,7 +22,7 @@ public abstract class Converter{
     @post converts a Net.Geometry.vertex to Unity vector
      */
     public static Vector2 netVertexToVector(TriangleNet.Geometry.Vertex point){
-        return new Vector2((float)((Point) point).X/ coeff, (float)((Point) point).Y/ coeff);
+        return new Vector2((float)point.X/ coeff, (float)point.Y/ coeff);
     }
 
 

@@ -533,7 +533,7 @@ public class UnitModules
         foreach(Tuple<Module, ModuleData> tuple in modules){
             if(tuple._1 is IlluminatorModule && tuple._2.isOperationnal()){
                 if(((IlluminatorModuleData)tuple._2).getRemainingSlots() > 0 && ((IlluminatorModuleData)tuple._2).isInRangeAndAngle(target)){
-                    Requests.addToIlluminated((IlluminatorModuleData)tuple._2, (DeployedUnit)target);
+                    Requests.addToIlluminated((IlluminatorModuleData)tuple._2, target);
                     return;
                 }
             }

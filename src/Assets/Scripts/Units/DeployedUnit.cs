@@ -82,7 +82,7 @@ public class DeployedUnit : Unit {
 	}
 
 	private void init() {
-		gameObject = GameObject.Instantiate (GameController.getDefaultUnit (), Converter.metersToGameCoo(position).getVector(-10), Quaternion.identity) as GameObject;
+		gameObject = GameObject.Instantiate (GameController.getDefaultUnit (), Converter.metersToGameCoo(position).getVector(-10), Quaternion.identity);
 		gameObject.GetComponent<UnitBehavior> ().setUnit (this);
 		unitSpriteRenderer = gameObject.GetComponentsInChildren<SpriteRenderer> () [0];
 		mapInfo = gameObject.transform.FindChild ("Info").gameObject;
@@ -229,8 +229,7 @@ public class DeployedUnit : Unit {
 			isLanding = false;
 		}
 		if(userTargetSpeed == 0) {
-			GraphParams nullParams = new GraphParams();
-			userTargetSpeed = modules.getMaxSpeed (nullParams);
+			userTargetSpeed = modules.getMaxSpeed (new GraphParams());
 		}
 		targetSpeed = userTargetSpeed;
 	}
@@ -340,11 +339,10 @@ public class DeployedUnit : Unit {
 		mapInfo.SetActive (unitSpriteRenderer.enabled && (selected || isMouseOver));
 
 		Relation relation = getOwner ().getRelation (GameController.getPlayerCountry ());
-		Vertex newPosition = position;
 		bool differentRelations = false;
 
 		gameObject.transform.position = Converter.metersToGameCoo(position).getVector(-10f);
-		unitSpriteRenderer.transform.position = Converter.metersToGameCoo(newPosition).getVector(-10f);
+		unitSpriteRenderer.transform.position = Converter.metersToGameCoo(position).getVector(-10f);
 		unitSpriteRenderer.sprite = unitClass.getSprite (visibility[GameController.getPlayerCountry()], relation, false, differentRelations);
 	}
 
@@ -379,7 +377,7 @@ public class DeployedUnit : Unit {
 
 	private void addInfoText(string text, bool red = false) {
 		string name = red ? "RedText" : "Text";
-		GameObject t = GameObject.Instantiate (mapInfo.transform.FindChild("Canvas").FindChild(name).gameObject, mapInfo.transform.FindChild ("Canvas")) as GameObject;
+		GameObject t = GameObject.Instantiate (mapInfo.transform.FindChild("Canvas").FindChild(name).gameObject, mapInfo.transform.FindChild ("Canvas"));
 		t.SetActive (true);
 		t.GetComponent<UnityEngine.UI.Text> ().text = text;
 	}
@@ -990,7 +988,7 @@ public class DeployedUnit : Unit {
 	}
 
 	public void resetVisibility() {
-		Country owner = (Country)getClass ().getCountry ();
+		Country owner = getClass ().getCountry ();
 		newVisibility = new Dictionary<Country, Visibility> ();
 		foreach(Country c in GameController.getCountries()) {
 			if(owner.getRelation(c) == Relation.Me) {

@@ -77,8 +77,7 @@ public class CheesePolygon
     public Polygon toNetPoly()
     {
         Polygon poly = new Polygon();
-        var netContour = contour.toNetContour();
-        poly.Add(netContour, false);
+        poly.Add(contour.toNetContour(), false);
         foreach (var hole in holes)
         {
             poly.Add(hole.toNetContour(), true);

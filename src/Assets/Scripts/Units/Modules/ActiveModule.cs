@@ -14,8 +14,7 @@ public class ActiveModule : DetectionModule
         detectable = new Set<ClassType>();
         foreach (JToken token in json["canDetect"])
         {
-            int i = (int)token;
-            detectable.add((ClassType)(i - 1));
+            detectable.add((ClassType)((int)token - 1));
         }
         icon = Resources.Load("Sprites/Modules/Icons/Active/" + getUniqueName(), typeof(Sprite)) as Sprite;
         silhouette = Resources.Load("Sprites/Modules/Silhouettes/Active/" + getUniqueName(), typeof(Sprite)) as Sprite;

@@ -20,7 +20,7 @@ public abstract class AngularModule : Module {
         JToken token;
         if (json.TryGetValue("angle", out token))
         {
-            angle = 0.017453292f * (float)json["angle"];
+            angle = Mathf.Deg2Rad * (float)json["angle"];
         }
         else
         {
@@ -28,7 +28,7 @@ public abstract class AngularModule : Module {
         }
         if (json.TryGetValue("minVerticalAngle", out token))
         {
-            minVerticalAngle = (-0.017453292f) * (float)json["minVerticalAngle"] + Mathf.PI / 2;
+            minVerticalAngle = -Mathf.Deg2Rad * (float)json["minVerticalAngle"] + Mathf.PI / 2;
         }
         else
         {
@@ -36,7 +36,7 @@ public abstract class AngularModule : Module {
         }
         if (json.TryGetValue("maxVerticalAngle", out token))
         {
-            maxVerticalAngle = (-0.017453292f) * (float)json["maxVerticalAngle"] + Mathf.PI / 2;
+            maxVerticalAngle = -Mathf.Deg2Rad * (float)json["maxVerticalAngle"] + Mathf.PI / 2;
         }
         else
         {
