@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 7 to 12, played as China (the server player). The enemy is seen over the island by the Z-9 the Luyang launches;
+// Strikes, missile rules, self-defence, detection, EMCON and the displays, played as China (the server player). The enemy is seen over the island by the Z-9 the Luyang launches;
 // an enemy that attacks the Luyang is the Arleigh Burke, selected with a rectangle and given its orders as the code allows.
 public class CombatTests
 {

@@ -14,7 +14,7 @@ public class PlayingTests
     private const string info = "Text Unit(Clone)/Info/Canvas/Text(Clone) : ";
     private static readonly string[] selectOwnShip = { "mouse 620 124", "press mouse0", "wait 1", "mouse 660 164", "wait 1", "release mouse0", "wait 1" };
 
-    // One player run each, shared by the tests of the jobs it plays
+    // One player run each, shared by the tests of what it plays
     private static readonly Lazy<string> selectionRun = new Lazy<string>(() => play(
         selectOwnShip, "show", "click Canvas/GUI/ModulesStates/Tabs/Ship&Prop",
         Player.rightClick(650, 150), "wait 40", "show",
